@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// Process-wide access point that forwards dialog calls to a platform delegate.
+/// </summary>
+public class DialogManager
+{
+	DialogDelegate deviceDialogDelegate;
+
+
+	static private DialogManager g_MainInstance = null;
+	
+	private void InitDelegate()
+	{
+		if(deviceDialogDelegate != null)
+			return;
+			
+		// Always chooses the Android delegate; the other delegates are never selected here.
+		deviceDialogDelegate = new DialogAndroid();
+	}
+	
+	public void BringUpDeviceDialog(string title, string message, string buttonTxt)
+	{
+		InitDelegate();
+		deviceDialogDelegate.BringUpDeviceDialog(title, message, buttonTxt);
+	}
+	
+	public bool IsDeviceDialogOpen()
+	{
+		// Relies on the delegate having been created, which MainInstance guarantees.
+		return deviceDialogDelegate.IsDeviceDialogOpen();
+	}
+	
+	public void CloseDeviceDialog()
+	{
+			deviceDialogDelegate.CloseDeviceDialog();
+	}
+
+	public static DialogManager MainInstance() 
+	{
+		if (g_MainInstance == null) {
+			g_MainInstance = new DialogManager();
+			
+			g_MainInstance.InitDelegate();
+		}
+
+		return g_MainInstance;
+	}
+}
