@@ -1,0 +1,7 @@
+public static class ServerProgram
+{
+	public static int Main(string[] args)
+	{
+		return 0;
+	}
+}
