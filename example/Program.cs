@@ -1,7 +1,198 @@
+// The host example: does Unity's part for the game. It builds the scenes in code with blank placeholder art,
+// runs frames (1/30 s each) and reads typed commands from standard input; the engine log prints as it goes.
+using System;
+using System.IO;
+using UnityEngine;
+
 public static class Program
 {
+	const string Usage = "commands: frames N | click X Y | swipe X1 Y1 X2 Y2 | press NAME | type NAME TEXT | key Escape | suspend | resume | screen | quit";
+
 	public static int Main(string[] args)
 	{
+		string dataPath = FindRepoRoot();
+		string persistentPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".brisk-example");
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--data" && i + 1 < args.Length)
+			{
+				dataPath = Path.GetFullPath(args[++i]);
+			}
+			else if (args[i] == "--persistent" && i + 1 < args.Length)
+			{
+				persistentPath = Path.GetFullPath(args[++i]);
+			}
+			else
+			{
+				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example)");
+				return 2;
+			}
+		}
+		Directory.CreateDirectory(persistentPath);
+		EngineHost.SetPaths(dataPath, persistentPath);
+		RegisterScenes();
+		EngineHost.LoadScene(BootScene.Name);
+
+		string line;
+		while (!EngineHost.hasQuit && (line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+			{
+				continue;
+			}
+			if (words[0] == "quit")
+			{
+				break;
+			}
+			if (!Command(words, line.Trim()))
+			{
+				Console.WriteLine(Usage);
+			}
+		}
+		EngineHost.Quit();
 		return 0;
+	}
+
+	// The levels the game can load, as the build settings list them.
+	public static void RegisterScenes()
+	{
+		EngineHost.RegisterScene(BootScene.Name, BootScene.Build);
+		EngineHost.RegisterScene(SplashScene.Name, SplashScene.Build);
+		EngineHost.RegisterScene(BriskScene.Name, BriskScene.Build);
+	}
+
+	// Runs one typed command; false when it isn't one.
+	static bool Command(string[] w, string line)
+	{
+		switch (w[0])
+		{
+			case "frames":
+				if (w.Length != 2)
+				{
+					return false;
+				}
+				EngineHost.RunFrames(int.Parse(w[1]));
+				return true;
+			case "click":
+				if (w.Length != 3)
+				{
+					return false;
+				}
+				Click(float.Parse(w[1]), float.Parse(w[2]));
+				return true;
+			case "swipe":
+				if (w.Length != 5)
+				{
+					return false;
+				}
+				Swipe(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]));
+				return true;
+			case "press":
+				if (w.Length != 2)
+				{
+					return false;
+				}
+				if (!UIHostInput.Press(w[1]))
+				{
+					Console.WriteLine("no control named " + w[1] + " is on screen");
+				}
+				EngineHost.RunFrames(1);
+				return true;
+			case "type":
+				if (w.Length < 3)
+				{
+					return false;
+				}
+				// The text is the rest of the line after the name.
+				string text = line.Substring(line.IndexOf(w[1], line.IndexOf(' ')) + w[1].Length).Trim();
+				if (!UIHostInput.Type(w[1], text))
+				{
+					Console.WriteLine("no text field named " + w[1] + " is on screen");
+				}
+				EngineHost.RunFrames(1);
+				return true;
+			case "key":
+				KeyCode key;
+				if (w.Length != 2 || !Enum.TryParse<KeyCode>(w[1], out key))
+				{
+					return false;
+				}
+				EngineHost.KeyDown(key);
+				EngineHost.RunFrames(1);
+				return true;
+			case "suspend":
+				EngineHost.Pause(true);
+				return true;
+			case "resume":
+				EngineHost.Pause(false);
+				EngineHost.RunFrames(1);
+				return true;
+			case "screen":
+				PrintScreen();
+				return true;
+		}
+		return false;
+	}
+
+	// A tap: the finger lands in one frame and lifts in the next.
+	public static void Click(float x, float y)
+	{
+		EngineHost.Touch(x, y, TouchPhase.Began);
+		EngineHost.RunFrames(1);
+		EngineHost.Touch(x, y, TouchPhase.Ended);
+		EngineHost.RunFrames(1);
+	}
+
+	// The finger lands, moves in even steps over four frames and lifts at the end point.
+	static void Swipe(float x1, float y1, float x2, float y2)
+	{
+		const int steps = 4;
+		EngineHost.Touch(x1, y1, TouchPhase.Began);
+		EngineHost.RunFrames(1);
+		for (int i = 1; i <= steps; i++)
+		{
+			float t = (float)i / steps;
+			EngineHost.Touch(x1 + (x2 - x1) * t, y1 + (y2 - y1) * t, TouchPhase.Moved);
+			EngineHost.RunFrames(1);
+		}
+		EngineHost.Touch(x2, y2, TouchPhase.Ended);
+		EngineHost.RunFrames(1);
+	}
+
+	// What is on screen after the last frame.
+	static void PrintScreen()
+	{
+		Console.WriteLine("== screen: level " + Application.loadedLevelName + ", time " + Time.realtimeSinceStartup.ToString("F2") + " s, loading screen " + (LoadingScreen.IsLoadingScreenUp() ? "up" : "down"));
+		// IMGUI draws that can be seen (alpha above zero); rects in pixels from the top left.
+		foreach (EngineHost.Draw d in EngineHost.draws)
+		{
+			string content = d.content;
+			if (content == string.Empty && d.kind == "texture")
+			{
+				content = "(unnamed)";
+			}
+			if (d.color.a > 0f && content != string.Empty)
+			{
+				Console.WriteLine("  " + d.kind + " " + content + " at " + d.rect.x.ToString("F0") + "," + d.rect.y.ToString("F0") + " " + d.rect.width.ToString("F0") + "x" + d.rect.height.ToString("F0") + " alpha " + d.color.a.ToString("F2"));
+			}
+		}
+		Console.WriteLine("==");
+	}
+
+	// The folder holding Brisk.slnx, looked for above the program, then above the working directory.
+	public static string FindRepoRoot()
+	{
+		foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+		{
+			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+			{
+				if (File.Exists(Path.Combine(d.FullName, "Brisk.slnx")))
+				{
+					return d.FullName;
+				}
+			}
+		}
+		return Directory.GetCurrentDirectory();
 	}
 }

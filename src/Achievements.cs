@@ -219,7 +219,7 @@ public class Achievements
 		Achievement achievement = new Achievement(ID, name, preEarnedDescription,
 		                                          earnedDescription, numTimesCount, (isComplete?numTimesCount:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
 		                                          points, true, true);
-		achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eEqualsLimit, Condition.eCompletionType.eReset, killCount), false);
+		achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eEqualsLimit, Condition.eCompletionType.eReset, killCount, string.Empty), false);
 		AddTriggerForAchievement(achievement, TriggerID.eCombo);
 		
 		AddAchievement(achievement, true);
@@ -236,7 +236,7 @@ public class Achievements
 		                                          earnedDescription, (float)1, (isComplete?1:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
 		                                          points, false, true);
 		// Both mode conditions below also use ID 0, the same as this score condition.
-		achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eStayComplete, sessionPoints), false);
+		achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eStayComplete, sessionPoints, string.Empty), false);
 		if (forceTimeTrial)
 		{
 			achievement.AddCondition(new Condition(0, Condition.eConditionType.eGameIsTimeMode, Condition.eCompareType.eEqualsLimit, Condition.eCompletionType.eReset,
@@ -282,7 +282,7 @@ public class Achievements
 			achievement = new Achievement(ID, name, preEarnedDescription,
 			                              earnedDescription, (float)1, (isComplete?1:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
 			                              points, false, true);
-			achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eStayComplete, numKills), false);
+			achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eStayComplete, numKills, string.Empty), false);
 			if (isDark)
 				AddTriggerForAchievement(achievement, TriggerID.eDarkKillsSession);
 			else

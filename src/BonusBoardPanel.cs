@@ -105,7 +105,7 @@ public class BonusBoardPanel : BaseLvlPanel
 			BriskGame.Instance.SocialTwitterUpdatePanel(tweetMessage);
 		}
 
-		Analytics.LogPlayerEvent(AnalyticKeys.EventID.eTWITTER_SOCIAL_ID);
+		Analytics.LogPlayerEvent(AnalyticKeys.EventID.TWITTER_SHARE);
 	}
 	
 	private void FacebookButtonPressed()
@@ -117,7 +117,7 @@ public class BonusBoardPanel : BaseLvlPanel
 		
 		StateMachine.MainInstance().PostToFacebook(message);
 
-		Analytics.LogPlayerEvent(AnalyticKeys.EventID.eFACEBOOK_SOCIAL_ID);
+		Analytics.LogPlayerEvent(AnalyticKeys.EventID.FACEBOOK_SHARE);
 	}
 	
     private void PlayAgainButtonPressed()

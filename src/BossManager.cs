@@ -385,7 +385,7 @@ public class BossManager : ISMEventDelegate {
                 // The boss only explodes during the approach or the hold, or outside boss mode.
                 // Once the zoom-out has begun, a kill is not handled here.
                 if (!isInBossMode || (bossState == BossState.eAtTarget || bossState == BossState.eTransToBoss)) {
-                    target.targetModel.ExplodeModel(0.5f, 1.0f, target.Transform_Ref.position);
+                    target.targetModel.ExplodeModel(0.5f, 1.0f, target.Transform_Ref.position, target.targetModel.GetBounds().extents.magnitude);
                     bossWasKilled = true;
 
                     if (isInBossMode) {

@@ -208,7 +208,7 @@ public class BriskGame : MonoBehaviour
 
     private void FireOffPlaySessionFirst()
     {
-        Analytics.LogPlayerEvent(AnalyticKeys.EventID.ePLAY_SESSION_FIRST,
+        Analytics.LogPlayerEvent(AnalyticKeys.EventID.SESSION_PLAY_FIRST_TIME,
                                     "total_play_sessions", totalPlaySessions.ToString(),
                                     "total_game_sessions", totalGameSessions.ToString(),
                                     "total_game_sessions_per_play", totalGameSessionsPerPlay.ToString(),
@@ -219,7 +219,7 @@ public class BriskGame : MonoBehaviour
 
     private void FireOffPlaySession()
     {
-        Analytics.LogPlayerEvent(AnalyticKeys.EventID.ePLAY_SESSION,
+        Analytics.LogPlayerEvent(AnalyticKeys.EventID.SESSION_PLAY,
                                     "total_play_sessions", totalPlaySessions.ToString(),
                                     "total_game_sessions", totalGameSessions.ToString(),
                                     "total_game_sessions_per_play", totalGameSessionsPerPlay.ToString(),

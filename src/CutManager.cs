@@ -452,7 +452,7 @@ public class CutManager: ISMEventDelegate
 			sm.PostEvent(tutorialTriggerEvent, "Tutorial");
 			
 			// Achievement listener for Fast Work inboth levels and Marksmen achievements
-			Achievements.TriggerID[] ids = new Achievements.TriggerID[1]{Achievements.TriggerID.eComboCount};
+			Achievements.TriggerID[] ids = new Achievements.TriggerID[1]{Achievements.TriggerID.eCombo};
 			Achievements.instance.TriggerEvent(new Achievements.AchievementTriggerEventData(ids, cutsInCurrentCombo, string.Empty, null));
 			
 			ids = new Achievements.TriggerID[1]{Achievements.TriggerID.eComboTargets};

@@ -63,7 +63,7 @@ public class EnterCodePanel : BaseLvlPanel
     {        
         if(inSuccuss)
         {
-            Analytics.LogPlayerEvent(AnalyticKeys.EventID.eENTER_CODE_SUCCESS_ID);
+            Analytics.LogPlayerEvent(AnalyticKeys.EventID.ENTERED_CODE_SUCCESS);
             promptText.SetColor(Color.white);
             promptText.Text = "Code Entered Successfully";
             // A successful code still returns here, without any status or store update, if no item
@@ -261,7 +261,7 @@ public class EnterCodePanel : BaseLvlPanel
 
         User.MainUser().UnlockCode(codeField.Text, CodeUnlockDelegate);
         
-        Analytics.LogPlayerEvent(AnalyticKeys.EventID.eENTER_CODE_ID);
+        Analytics.LogPlayerEvent(AnalyticKeys.EventID.ENTERED_CODE);
     }
     
     private void ExitButtonPressed()

@@ -276,7 +276,7 @@ public class ForceGauge
 			currTarget = targets[i];
 			// Skips dead or caught targets, non-physics targets, and targets whose light or dark
 			// side matches the current game.
-			if ( currTarget == null || currTarget.IsDead() || currTarget.targetState == Target.TargetState.IN_TARGET || currTarget.Rigidbody_Ref == null || currTarget.Rigidbody_Ref.isKinematic || currTarget.isDark == GameMode.CurrentGame.isDark )
+			if ( currTarget == null || currTarget.IsDead() || currTarget.targetState == Target.TargetStates.eBossHit || currTarget.Rigidbody_Ref == null || currTarget.Rigidbody_Ref.isKinematic || currTarget.isDark == GameMode.CurrentGame.isDark )
 			{
 				continue;
 			}
@@ -325,7 +325,7 @@ public class ForceGauge
 		// entry.
 		if ( gaugeRewardIndex >= 0 && gaugeRewards[ gaugeRewardIndex ] != null )
 		{
-			Analytics.LogPlayerEvent( AnalyticKeys.EventID.eFORCE_GAUGE_USAGE_ID, "force_gauge", gaugeRewards[ gaugeRewardIndex ].bonusMultiplier.ToString() );
+			Analytics.LogPlayerEvent( AnalyticKeys.EventID.FORCE_GAUGE_USAGE, "force_gauge", gaugeRewards[ gaugeRewardIndex ].bonusMultiplier.ToString() );
 			BriskGame.Instance.AddForceCount( );
 		}
 		

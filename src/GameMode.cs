@@ -360,7 +360,7 @@ public class GameMode
         // The current sequence always starts. Interval sequences that directly follow it start
         // alongside it, up to the first sequence of any other type.
         for (int i = currentWaveSequenceIndex; i < waveSequences.Length; i++) {
-            if (i == currentWaveSequenceIndex || waveSequences[i].sequenceType == WaveSequence.WaveSequenceType.eInterval) {
+            if (i == currentWaveSequenceIndex || waveSequences[i].sequenceType == WaveSequenceEditorData.WaveSequenceSequenceType.eWithPrev) {
                 this.waveSequencesUpdating++;
                 waveSequences[i].Init();
             }
@@ -410,7 +410,7 @@ public class GameMode
             TargetModel.HandleBetweenWaveCleanup();
 
             for (int i = currentWaveSequenceIndex; i < waveSequences.Length; i++) {
-                if (i == currentWaveSequenceIndex || waveSequences[i].sequenceType == WaveSequence.WaveSequenceType.eInterval) {
+                if (i == currentWaveSequenceIndex || waveSequences[i].sequenceType == WaveSequenceEditorData.WaveSequenceSequenceType.eWithPrev) {
                     this.waveSequencesUpdating++;
                     waveSequences[i].Init();
 

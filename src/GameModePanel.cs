@@ -411,30 +411,30 @@ public class GameModePanel : BaseLvlPanel
 		{
 			AudioManager.Play("Yoda_Intro");
 		
-			Analytics.LogPlayerEvent(AnalyticKeys.EventID.ePLAY_GAME_ID, 
+			Analytics.LogPlayerEvent(AnalyticKeys.EventID.PLAY_GAME, 
 				                     "alignment", "lightside");
-			GeoLocationRun.SendFlurryGeoEvent(AnalyticKeys.EventID.eUSER_LOCATION_LIGHTSIDE ,
+			GeoLocationRun.SendFlurryGeoEvent(AnalyticKeys.EventID.LOCATION_LIGHTSIDE ,
 				                              "alignment", "lightside");
 		}
 		else
 		{
 			AudioManager.Play("Darth_maul_Intro");
 		
-			Analytics.LogPlayerEvent(AnalyticKeys.EventID.ePLAY_GAME_ID, 
+			Analytics.LogPlayerEvent(AnalyticKeys.EventID.PLAY_GAME, 
 				                     "alignment", "darkside");
-			GeoLocationRun.SendFlurryGeoEvent(AnalyticKeys.EventID.eUSER_LOCATION_DARKSIDE ,
+			GeoLocationRun.SendFlurryGeoEvent(AnalyticKeys.EventID.LOCATION_DARKSIDE ,
 				                                  "alignment", "darkside");
 		}
 		
 		// Flurry Game Mode
 		if(BriskGame.Instance.TimeTrial)
 		{
-			Analytics.LogPlayerEvent(AnalyticKeys.EventID.ePLAY_GAME_ID, 
+			Analytics.LogPlayerEvent(AnalyticKeys.EventID.PLAY_GAME, 
 				                     "game_mode", "time_trial");	
 		}
 		else
 		{
-			Analytics.LogPlayerEvent(AnalyticKeys.EventID.ePLAY_GAME_ID, 
+			Analytics.LogPlayerEvent(AnalyticKeys.EventID.PLAY_GAME, 
 				                     "game_mode", "survival");
 		}
 		

@@ -89,7 +89,7 @@ public class SocialPanel : BaseLvlPanel
 		
 		StateMachine.MainInstance().PostToFacebook(returnText);
 		
-		Analytics.LogPlayerEvent(AnalyticKeys.EventID.eFACEBOOK_SOCIAL_ID);
+		Analytics.LogPlayerEvent(AnalyticKeys.EventID.FACEBOOK_SHARE);
 	} 
 	
 	private void TwitterButtonPressed() 
@@ -113,7 +113,7 @@ public class SocialPanel : BaseLvlPanel
 			BriskGame.Instance.SocialTwitterUpdatePanel(returnText);
 		}
 		
-		Analytics.LogPlayerEvent(AnalyticKeys.EventID.eTWITTER_SOCIAL_ID);
+		Analytics.LogPlayerEvent(AnalyticKeys.EventID.TWITTER_SHARE);
 	} 
 	
 	private void DashboardButtonPressed() 

@@ -70,7 +70,7 @@ public class StoreItemContainer : UIListItemContainer
 		if(MenuSystem.Instance.enterCodePanel.CurrentItemSelected == (int)data)
 		{
 			
-			if(itemType == StoreItemContainer.ItemType.hilt)
+			if(itemType == ItemType.hilt)
 				maxScaleAmount = maxHiltScale;
 			else
 				maxScaleAmount = 1.0f;
@@ -95,7 +95,7 @@ public class StoreItemContainer : UIListItemContainer
 		{
 			// Unselected entries rest at 0.75, or 0.45 for hilts.
 			float scaleDown = scaleAmount;
-			if(itemType == StoreItemContainer.ItemType.hilt)
+			if(itemType == ItemType.hilt)
 				scaleDown = minHiltScale;
 			
 			if(spriteTransform.localScale.x != scaleDown)
@@ -190,7 +190,7 @@ public class StoreItemContainer : UIListItemContainer
 		UpdateStatus(inStatus);
 	}
 
-	public void SetItemType(StoreItemContainer.ItemType inItemType)
+	public void SetItemType(ItemType inItemType)
 	{
 		itemType = inItemType;
 	}

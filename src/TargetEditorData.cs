@@ -14,6 +14,7 @@ public class TargetEditorData
         eCharacter, 
         eRandomRotation, 
         eFlightPath, 
+        eTable,
     }
 
     public string Name = string.Empty;

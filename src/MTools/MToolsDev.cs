@@ -1,0 +1,4 @@
+// EnterCodePanel.cs imports MTools.Dev but uses nothing from it.
+namespace MTools.Dev
+{
+}

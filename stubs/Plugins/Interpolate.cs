@@ -1,0 +1,48 @@
+// Stand-in for the spline helper script: Catmull-Rom curves through a row of nodes.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Interpolate
+{
+	// slices points on each span, from its node towards the next; the curve ends on the last node,
+	// or back on the first one when it loops.
+	public static IEnumerable<Vector3> NewCatmullRom(Vector3[] nodes, int slices, bool loop)
+	{
+		int count = nodes.Length;
+		int spans = loop ? count : count - 1;
+		for (int i = 0; i < spans; i++)
+		{
+			Vector3 p0 = nodes[Neighbour(i - 1, count, loop)];
+			Vector3 p1 = nodes[i];
+			Vector3 p2 = nodes[Neighbour(i + 1, count, loop)];
+			Vector3 p3 = nodes[Neighbour(i + 2, count, loop)];
+			for (int s = 0; s < slices; s++)
+			{
+				yield return CatmullRom(p0, p1, p2, p3, (float)s / slices);
+			}
+		}
+		yield return nodes[loop ? 0 : count - 1];
+	}
+
+	// Wrapped round when the curve loops; held at the end nodes when it doesn't.
+	static int Neighbour(int i, int count, bool loop)
+	{
+		if (loop)
+		{
+			return (i + count) % count;
+		}
+		return Mathf.Clamp(i, 0, count - 1);
+	}
+
+	// The point at t (0 at p1, 1 at p2) of the uniform Catmull-Rom span between p1 and p2.
+	static Vector3 CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
+	{
+		float t2 = t * t;
+		float t3 = t2 * t;
+		Vector3 a = p1 * 2.0f;
+		Vector3 b = p2 - p0;
+		Vector3 c = p0 * 2.0f - p1 * 5.0f + p2 * 4.0f - p3;
+		Vector3 d = p1 * 3.0f - p0 - p2 * 3.0f + p3;
+		return (a + b * t + c * t2 + d * t3) * 0.5f;
+	}
+}

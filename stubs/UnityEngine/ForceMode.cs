@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.ForceMode.
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force,
+		Acceleration,
+		Impulse
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.MeshFilter.
+namespace UnityEngine
+{
+	public class MeshFilter : Component
+	{
+		Mesh mMesh;
+
+		public Mesh mesh
+		{
+			get { return mMesh; }
+			set { mMesh = value; }
+		}
+	}
+}

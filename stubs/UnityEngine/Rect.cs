@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.Rect.
+namespace UnityEngine
+{
+	public struct Rect
+	{
+		float m_XMin;
+		float m_YMin;
+		float m_Width;
+		float m_Height;
+
+		public Rect(float left, float top, float width, float height)
+		{
+			m_XMin = left;
+			m_YMin = top;
+			m_Width = width;
+			m_Height = height;
+		}
+
+		public Rect(Rect source)
+		{
+			m_XMin = source.m_XMin;
+			m_YMin = source.m_YMin;
+			m_Width = source.m_Width;
+			m_Height = source.m_Height;
+		}
+
+		public float x { get { return m_XMin; } set { m_XMin = value; } }
+		public float y { get { return m_YMin; } set { m_YMin = value; } }
+		public float width { get { return m_Width; } set { m_Width = value; } }
+		public float height { get { return m_Height; } set { m_Height = value; } }
+
+		public override string ToString()
+		{
+			return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
+	}
+}
