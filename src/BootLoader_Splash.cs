@@ -280,10 +280,9 @@ public class BootLoaderSplash : MonoBehaviour
             // The full-area button is invisible but still catches taps.
             GUI.color = Color.clear;
 		
-            if (GUI.Button(mDisplayRect, string.Empty ))
+            // A tap in the frame the last screen ends (index at Length) is ignored.
+            if (GUI.Button(mDisplayRect, string.Empty ) && mCurrentScreenIndex < splashScreenArray.Length)
             {
-                // Index must be below Length here; after the last screen this indexes past the
-                // array.
                 if (splashScreenArray[mCurrentScreenIndex].tapPast == true)
                 {
                     TransitionSplash();
