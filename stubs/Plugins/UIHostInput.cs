@@ -36,18 +36,32 @@ public static class UIHostInput
 		control.OnInput(POINTER_INFO.INPUT_EVENT.TAP);
 	}
 
-	// FindObjectsOfType leaves out inactive objects, which a touch can't reach either.
+	// FindObjectsOfType leaves out inactive objects, which a touch can't reach either. A control on a
+	// panel that is up wins over one of the same name outside the panels (the About panel is shown by
+	// moving it into view, not through a UIPanelManager).
 	static AutoSpriteControlBase Find(string objectName, System.Type type)
 	{
+		AutoSpriteControlBase outside = null;
 		Object[] found = Object.FindObjectsOfType(type);
 		for (int i = 0; i < found.Length; i++)
 		{
 			AutoSpriteControlBase control = (AutoSpriteControlBase)found[i];
-			if (control.name == objectName && !control.IsHidden())
+			if (control.name != objectName || control.IsHidden())
 			{
-				return control;
+				continue;
+			}
+			for (Transform t = control.transform; t != null; t = t.parent)
+			{
+				if (t.GetComponent<UIPanelBase>() != null)
+				{
+					return control;
+				}
+			}
+			if (outside == null)
+			{
+				outside = control;
 			}
 		}
-		return null;
+		return outside;
 	}
 }
