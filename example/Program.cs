@@ -12,6 +12,7 @@ public static class Program
 	{
 		string dataPath = FindRepoRoot();
 		string persistentPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".brisk-example");
+		string scene = BootScene.Name;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data" && i + 1 < args.Length)
@@ -22,16 +23,20 @@ public static class Program
 			{
 				persistentPath = Path.GetFullPath(args[++i]);
 			}
+			else if (args[i] == "--scene" && i + 1 < args.Length && Array.IndexOf(DevScenes.Names, args[i + 1]) >= 0)
+			{
+				scene = args[++i];
+			}
 			else
 			{
-				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example)");
+				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ")");
 				return 2;
 			}
 		}
 		Directory.CreateDirectory(persistentPath);
 		EngineHost.SetPaths(dataPath, persistentPath);
 		RegisterScenes();
-		EngineHost.LoadScene(BootScene.Name);
+		EngineHost.LoadScene(scene);
 
 		string line;
 		while (!EngineHost.hasQuit && (line = Console.ReadLine()) != null)
@@ -60,6 +65,7 @@ public static class Program
 		EngineHost.RegisterScene(BootScene.Name, BootScene.Build);
 		EngineHost.RegisterScene(SplashScene.Name, SplashScene.Build);
 		EngineHost.RegisterScene(BriskScene.Name, BriskScene.Build);
+		DevScenes.Register();
 	}
 
 	// Runs one typed command; false when it isn't one.
