@@ -287,15 +287,6 @@ class PrintTotalObjectInfo : MonoBehaviour
         }
     }
 
-    // The log is closed with the monitor, so what it buffered reaches TextureNames.txt.
-    void OnDestroy()
-    {
-        if(writer != null)
-        {
-            writer.Close();
-        }
-    }
-
     void OnGUI()
     {
         if(LetDestroy)

@@ -45,7 +45,12 @@ public class DevScreensTests
 		Assert.True(Shown("Components: 4 : High: 5"));
 
 		EngineHost.Quit();
-		string log = File.ReadAllText(Path.Combine(persistent, "TextureNames.txt"));
+		string log;
+		// The game keeps its log open; it is read as another process would.
+		using (StreamReader reader = new StreamReader(new FileStream(Path.Combine(persistent, "TextureNames.txt"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+		{
+			log = reader.ReadToEnd();
+		}
 		Assert.StartsWith("Frame 1\n", log);
 		Assert.Contains("Added: Name: DevLogo\nType: Texture2D\n", log);
 	}

@@ -16,7 +16,7 @@ namespace MTools
 		{
 			try
 			{
-				mWriter = new BinaryWriter(File.Create(path), Encoding.UTF8);
+				mWriter = new BinaryWriter(new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read), Encoding.UTF8);
 			}
 			catch (IOException)
 			{
@@ -80,6 +80,8 @@ namespace MTools
 		public void WriteRawString(string value)
 		{
 			mWriter.Write(Encoding.UTF8.GetBytes(value));
+			// Raw strings make up text logs, which are read while the writer is still open.
+			mWriter.Flush();
 		}
 
 		public void Close()
