@@ -13,6 +13,8 @@ public static class Program
 		string dataPath = FindRepoRoot();
 		string persistentPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".brisk-example");
 		string scene = BootScene.Name;
+		bool writeLevelData = false;
+		bool noServer = false;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data" && i + 1 < args.Length)
@@ -27,14 +29,30 @@ public static class Program
 			{
 				scene = args[++i];
 			}
+			else if (args[i] == "--write-level-data")
+			{
+				writeLevelData = true;
+			}
+			else if (args[i] == "--no-server")
+			{
+				noServer = true;
+			}
 			else
 			{
-				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ")");
+				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ") | --write-level-data (writes Resources/Data/ with the game's Save() methods, then exits) | --no-server (the game server stand-in is not started)");
 				return 2;
 			}
 		}
 		Directory.CreateDirectory(persistentPath);
 		EngineHost.SetPaths(dataPath, persistentPath);
+		if (writeLevelData)
+		{
+			LevelData.Write();
+			BriskBundles.WriteFiles();
+			return 0;
+		}
+		// The game server stand-in, where Resources/System/system.bytes points the game.
+		StandInServer server = noServer ? null : StandInServer.Start(18080, Path.Combine(FindRepoRoot(), "stubs/Server/Site"));
 		RegisterScenes();
 		EngineHost.LoadScene(scene);
 
@@ -56,6 +74,10 @@ public static class Program
 			}
 		}
 		EngineHost.Quit();
+		if (server != null)
+		{
+			server.Stop();
+		}
 		return 0;
 	}
 
@@ -170,6 +192,7 @@ public static class Program
 	static void PrintScreen()
 	{
 		Console.WriteLine("== screen: level " + Application.loadedLevelName + ", time " + Time.realtimeSinceStartup.ToString("F2") + " s, loading screen " + (LoadingScreen.IsLoadingScreenUp() ? "up" : "down"));
+		BriskScreen.Print();
 		// IMGUI draws that can be seen (alpha above zero); rects in pixels from the top left.
 		foreach (EngineHost.Draw d in EngineHost.draws)
 		{

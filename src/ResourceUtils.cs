@@ -7,7 +7,8 @@ using MTools;
 /// read from Application.persistentDataPath first, where downloads land, then from the shipped
 /// &lt;dataPath&gt;/Resources/ folder; it is written under persistentDataPath. User files (saves)
 /// live under persistentDataPath only. Folders may come with or without slashes; a null extension
-/// or a rooted name means the name is used as given. Missing files give null.
+/// or a rooted name means the name is used as given (a versioned one under persistentDataPath
+/// still falls back to the shipped copy). Missing files give null.
 /// </summary>
 public static class ResourceUtils
 {
@@ -44,7 +45,13 @@ public static class ResourceUtils
 	{
 		if (Path.IsPathRooted(name))
 		{
-			return File.Exists(name) ? name : null;
+			// A versioned write path that holds no download yet falls back to the shipped copy.
+			if (File.Exists(name) || type != ResourcePathType.Versioned || !name.StartsWith(Application.persistentDataPath + "/"))
+			{
+				return File.Exists(name) ? name : null;
+			}
+			name = name.Substring(Application.persistentDataPath.Length + 1);
+			directory = null;
 		}
 		string path = Combine(Application.persistentDataPath, directory, name);
 		if (File.Exists(path))

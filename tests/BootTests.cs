@@ -22,6 +22,7 @@ public class BootTests
 	public void BootPlaysTheSplashesAndLoadsBriskUnderTheLoadingScreen()
 	{
 		EngineHost.Reset();
+		TestSetup.ResetGame();
 		string persistent = Path.Combine(Path.GetTempPath(), "brisk-boot-test");
 		Directory.CreateDirectory(persistent);
 		EngineHost.SetPaths(Program.FindRepoRoot(), persistent);

@@ -21,6 +21,7 @@ public class DataTests : IDisposable
 		Directory.CreateDirectory(mPersistent);
 		EngineHost.Reset();
 		TestSetup.ResetGame();
+		TestSetup.ResetGame();
 		EngineHost.SetPaths(mData, mPersistent);
 	}
 

@@ -22,6 +22,7 @@ public class DevScreensTests
 	public void ObjectInfoOverlayCountsTheSceneAndKeepsThePeaks()
 	{
 		EngineHost.Reset();
+		TestSetup.ResetGame();
 		string persistent = Path.Combine(Path.GetTempPath(), "brisk-devscreens-test");
 		Directory.CreateDirectory(persistent);
 		EngineHost.SetPaths(Program.FindRepoRoot(), persistent);

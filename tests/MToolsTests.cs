@@ -8,6 +8,11 @@ using Xunit;
 // dictionary, the binary encoding of the data files, and the date format of the props table.
 public class MToolsTests
 {
+	public MToolsTests()
+	{
+		TestSetup.ResetGame();
+	}
+
 	[Fact]
 	public void JsonKeepsNestingOrderEscapesAndNumbers()
 	{

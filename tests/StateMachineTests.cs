@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -106,8 +105,7 @@ public class StateMachineTests
 		camera.AddComponent<Camera>();
 		camera.tag = "MainCamera";
 
-		typeof(StateMachine).GetField("g_MainInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SMEventTemplate<SMEventGeneric>).GetField("mEventID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+		TestSetup.ResetGame();
 		StateMachine sm = StateMachine.MainInstance();
 
 		sm.AddState(new LoggingState("Idle", idleLog, 0, 0, NONE, NONE), "IDLE");

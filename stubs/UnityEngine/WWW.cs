@@ -8,6 +8,8 @@ namespace UnityEngine
 	public class WWW : System.IDisposable
 	{
 		static HttpClient sClient = new HttpClient();
+		// Requests not yet done; the host's frame loop waits for them so runs repeat exactly.
+		static int sPending;
 
 		CancellationTokenSource mCancel = new CancellationTokenSource();
 		byte[] mBytes;
@@ -36,6 +38,7 @@ namespace UnityEngine
 				request = new HttpRequestMessage(HttpMethod.Post, url);
 				request.Content = new FormUrlEncodedContent(form.fields);
 			}
+			Interlocked.Increment(ref sPending);
 			Task.Run(() => Send(request));
 		}
 
@@ -58,6 +61,17 @@ namespace UnityEngine
 				mError = e.Message;
 			}
 			mIsDone = true;
+			Interlocked.Decrement(ref sPending);
+		}
+
+		// Waits until every request is done, or timeoutMs have passed.
+		internal static void WaitForPending(int timeoutMs)
+		{
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			while (Volatile.Read(ref sPending) > 0 && watch.ElapsedMilliseconds < timeoutMs)
+			{
+				Thread.Sleep(1);
+			}
 		}
 
 		public bool isDone
