@@ -306,6 +306,9 @@ public class TargetUnlockManager
 
 		file.Close();
 		file = null;
+
+		// The saved states go through the rules too: a temporary unlock may have run out since.
+		RefreshDates();
 	}
 
 	public void SaveUserUnlockProperties()
