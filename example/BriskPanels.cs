@@ -17,13 +17,32 @@ public static class BriskPanels
 		spawner.EnterCodePanel = EnterCodePanelPrefab("EnterCodePanel");
 		spawner.EnterCodePanelAndroid = EnterCodePanelPrefab("EnterCodePanelAndroid");
 
-		GameObject about = Panel<AboutPanel>("AboutPanel");
-		about.GetComponent<AboutPanel>().legalPrefab = CreditsRowPrefab("LegalRow");
-		about.GetComponent<AboutPanel>().creditsPrefab = CreditsRowPrefab("CreditsRow");
+		// Not one of the manager's panels: MenuSystem shows it by moving it into view, so it stays active, out
+		// of view where BackOutOfPanel parks it.
+		GameObject about = EngineHost.CreatePrefab("AboutPanel");
+		about.tag = "AboutPanel";
+		about.transform.position = new Vector3(-400f, 0f, -30f);
+		AboutPanel aboutScript = about.AddComponent<AboutPanel>();
+		Fill(aboutScript);
+		aboutScript.legalPrefab = CreditsRowPrefab("LegalRow");
+		aboutScript.creditsPrefab = CreditsRowPrefab("CreditsRow");
 
-		return StatePrefab("MenuState", Panel<MainPanel>("MainPanel"), Panel<GameModePanel>("GameModePanel"), about,
+		return StatePrefab("MenuState", MenuPiece(Panel<MainPanel>("MainPanel")), MenuPiece(Panel<GameModePanel>("GameModePanel")), about,
 			Panel<SocialPanel>("SocialPanel"), codePanel, PanelSystem<MenuSystem>("MenuSystem"));
 	}
+
+	// A frame sprite that InterfaceManager colours by side (it colours what is tagged MenuPiece).
+	static GameObject MenuPiece(GameObject panel)
+	{
+		GameObject frame = new GameObject("Frame");
+		frame.tag = "MenuPiece";
+		frame.transform.parent = panel.transform;
+		frame.AddComponent<PackedSprite>();
+		return panel;
+	}
+
+	// In GUI-camera space (the GUI camera at x -2000, orthographic size 5): screen pixel (864, 544) from the top left.
+	public static readonly Vector3 GaugeButtonPosition = new Vector3(-1994f, -3.5f, 10f);
 
 	public static GameObject GameStatePrefab()
 	{
@@ -31,6 +50,12 @@ public static class BriskPanels
 		GameObject healthIcon = EngineHost.CreatePrefab("HealthIcon");
 		healthIcon.AddComponent<UIStateToggleBtn>();
 		hud.GetComponent<HudPanel>().healthIconPrefab = healthIcon;
+		// The gauge button at the bottom right of the GUI camera's view (a press there is not a swipe), with
+		// the multiplier text the orbs fly to on it.
+		HudPanel hudScript = hud.GetComponent<HudPanel>();
+		hudScript.gaugeButton.transform.position = GaugeButtonPosition;
+		hudScript.gaugeButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 1f);
+		hudScript.gaugeMultiplierText.transform.position = GaugeButtonPosition;
 
 		return StatePrefab("GameState", hud, Panel<BonusBoardPanel>("BonusBoardPanel"), Panel<PausePanel>("PausePanel"),
 			PanelSystem<GameSystem>("GameSystem"), PanelSystem<PauseSystem>("PauseSystem"));

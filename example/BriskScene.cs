@@ -71,17 +71,54 @@ public static class BriskScene
 			spawns.spawnPoints[i].transform = point.transform;
 		}
 
-		// The effect prefabs come with the gameplay.
-		new GameObject("ParticleEffectFactory").AddComponent<ParticleEffectFactoryInterface>().particleEffectPrefabs = new GameObject[0];
+		new GameObject("ParticleEffectFactory").AddComponent<ParticleEffectFactoryInterface>().particleEffectPrefabs = BriskRound.Effects();
 
-		GameObject background = new GameObject("Background");
-		background.tag = "BGImage";
-		background.transform.localScale = new Vector3(19.2f, 12.8f, 1f);
-		background.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
-		background.AddComponent<BGSwapper>();
+		// The background (BGSwapper, tag BGImage) comes with the bundles: see BriskBundles.Background.
 
+		LightSaberObject();
+	}
+
+	// The saber at the origin (its trail is built in world positions): the hilt the pointer moves, the blade
+	// along the hilt's z axis, the trigger box "collision" and the cut decal. Awake puts it away.
+	static void LightSaberObject()
+	{
+		int layer = LayerMask.NameToLayer("LightSaber");
 		GameObject saber = new GameObject("LightSaber");
-		saber.layer = LayerMask.NameToLayer("LightSaber");
-		saber.AddComponent<LightSaber>();
+		saber.layer = layer;
+		GameObject hilt = Child("hilt", saber.transform);
+		GameObject blade = Child("blade", hilt.transform);
+		blade.transform.localScale = new Vector3(1f, 1f, 10f);
+		blade.AddComponent<MeshFilter>().mesh = BladeMesh();
+		blade.AddComponent<MeshRenderer>();
+		GameObject collision = Child("collision", saber.transform);
+		collision.layer = layer;
+		BoxCollider box = collision.AddComponent<BoxCollider>();
+		GameObject decal = Child("cutDecal", saber.transform);
+		decal.AddComponent<MeshRenderer>();
+		saber.AddComponent<WeaponTrail>();
+		LightSaber script = saber.AddComponent<LightSaber>();
+		script.hilt = hilt.transform;
+		script.blade = blade.transform;
+		script.collision = box;
+		script.cutDecal = decal.GetComponent<MeshRenderer>();
+		script.hiltDepth = 5f;
+		script.kBladeLength = 10;
+	}
+
+	static GameObject Child(string name, Transform parent)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent;
+		return child;
+	}
+
+	// A thin quad from z 0 to 1; the blade's z scale is its length.
+	static Mesh BladeMesh()
+	{
+		Mesh mesh = new Mesh();
+		mesh.name = "blade";
+		mesh.vertices = new Vector3[] { new Vector3(-0.05f, 0f, 0f), new Vector3(0.05f, 0f, 0f), new Vector3(-0.05f, 0f, 1f), new Vector3(0.05f, 0f, 1f) };
+		mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
+		return mesh;
 	}
 }

@@ -71,21 +71,22 @@ public static class LevelData
 		WaveEditorData wave = new WaveEditorData();
 		wave.WaveName = name;
 		wave.Difficulty = 1;
-		wave.SubWaves = new SubWaveEditorData[] { SubWave(3, enemies, 0.0f), SubWave(1, new string[] { friendly }, 0.5f) };
+		wave.SubWaves = new SubWaveEditorData[] { SubWave(3, enemies, 0.0f, 1.0f), SubWave(1, new string[] { friendly }, 0.5f, 5.0f) };
 		wave.Save();
 	}
 
 	// Launch speed is 500-600 x 0.02 = 10-12 units/s along the spawn point's forward axis, so with
-	// gravity 9.81 a target rises 5-7 units before it falls back.
-	static SubWaveEditorData SubWave(int numTargets, string[] targets, float startDelay)
+	// gravity 9.81 a target rises 5-7 units before it falls back. A friendly weighs 5 while it waits
+	// (Target.EnableFriendlyCollision), so its impulse is mass times as strong.
+	static SubWaveEditorData SubWave(int numTargets, string[] targets, float startDelay, float mass)
 	{
 		string[] points = { "SpawnLeft", "SpawnCenter", "SpawnRight" };
 		SubWaveEditorData subWave = new SubWaveEditorData();
 		subWave.numTargets = numTargets;
 		subWave.subWaveSpawnPointSelectionType = SubWaveEditorData.SubWaveSpawnPointSelectionType.eRandom;
 		subWave.useSharedSpawnPointData = true;
-		subWave.sharedMinVelocityMagnitude = 500.0f;
-		subWave.sharedMaxVelocityMagnitude = 600.0f;
+		subWave.sharedMinVelocityMagnitude = 500.0f * mass;
+		subWave.sharedMaxVelocityMagnitude = 600.0f * mass;
 		subWave.sharedMinDOF = -10.0f;
 		subWave.sharedMaxDOF = 10.0f;
 		subWave.spawnPointDatas = new SpawnPointEditorData[points.Length];

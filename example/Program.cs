@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Usage = "commands: frames N | click X Y | swipe X1 Y1 X2 Y2 | press NAME | type NAME TEXT | key Escape | suspend | resume | screen | quit";
+	const string Usage = "commands: frames N | click X Y | swipe X1 Y1 X2 Y2 | press NAME | type NAME TEXT | popup TITLE TEXT | key Escape | suspend | resume | screen | quit";
 
 	public static int Main(string[] args)
 	{
@@ -37,9 +37,14 @@ public static class Program
 			{
 				noServer = true;
 			}
+			else if (args[i] == "--memory" && i + 1 < args.Length)
+			{
+				// The device's memory in MB, as SystemInfo.systemMemorySize reports it (default: this machine's).
+				SystemInfo.systemMemorySize = int.Parse(args[++i]);
+			}
 			else
 			{
-				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ") | --write-level-data (writes Resources/Data/ with the game's Save() methods, then exits) | --no-server (the game server stand-in is not started)");
+				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ") | --write-level-data (writes Resources/Data/ with the game's Save() methods, then exits) | --no-server (the game server stand-in is not started) | --memory MB (the device memory the game is told, default: this machine's)");
 				return 2;
 			}
 		}
@@ -81,14 +86,22 @@ public static class Program
 		return 0;
 	}
 
-	// The levels the game can load, as the build settings list them.
+	// The levels the game can load, as the build settings list them, and the device the game runs on.
 	public static void RegisterScenes()
 	{
 		EngineHost.RegisterScene(BootScene.Name, BootScene.Build);
 		EngineHost.RegisterScene(SplashScene.Name, SplashScene.Build);
 		EngineHost.RegisterScene(BriskScene.Name, BriskScene.Build);
 		DevScenes.Register();
+		// The Java geolocation plug-in: location allowed and found at once, a placeholder place (other plug-ins answer default values).
+		EngineHost.AnswerJava(GeoLocationClass, "GetCanGetLocation", true);
+		EngineHost.AnswerJava(GeoLocationClass, "CheckGeolocationComplete", true);
+		EngineHost.AnswerJava(GeoLocationClass, "GetCountry", "Country");
+		EngineHost.AnswerJava(GeoLocationClass, "GetAdminArea", "AdminArea");
+		EngineHost.AnswerJava(GeoLocationClass, "GetLocality", "City");
 	}
+
+	const string GeoLocationClass = "com.ralvovia.geolocation.GeoLocation";
 
 	// Runs one typed command; false when it isn't one.
 	static bool Command(string[] w, string line)
@@ -138,6 +151,15 @@ public static class Program
 				{
 					Console.WriteLine("no text field named " + w[1] + " is on screen");
 				}
+				EngineHost.RunFrames(1);
+				return true;
+			case "popup":
+				if (w.Length < 3)
+				{
+					return false;
+				}
+				// The game's pop-up queue, which nothing in the game fills: one "Ok" button, shown in the menu.
+				StateMachine.MainInstance().AddGenericPanel(w[1], string.Empty, "Ok", line.Substring(line.IndexOf(w[1], line.IndexOf(' ')) + w[1].Length).Trim(), true);
 				EngineHost.RunFrames(1);
 				return true;
 			case "key":

@@ -104,7 +104,7 @@ public class GenericSystem : MonoBehaviour // singleton
 	
 	public	bool	IsGenericPanelInUse()
 	{
-		return(genericSystemPanelManager.CurrentPanel == genericPanel);
+		return(genericSystemPanelManager.CurrentPanel == genericPanel.GetComponent<UIPanelBase>());
 	}
 	
 	public	bool	CanBackOutOfPanel()

@@ -219,9 +219,11 @@ public class MainPanel : BaseLvlPanel
 	
 	private void SfxToggleButtonPressed()
 	{
-		// if the About panel is up, don't allow input through
+		// if the About panel is up, don't allow input through; the toggle has already stepped
+		// its own state, so it is set back from AudioManager
 		if(MenuSystem.Instance.aboutPanel.transform.position == AboutPanel.BringInPosition)
 		{
+			InterfaceManager.Instance.UpdateSFXMusicButtons();
 			return;	
 		}
 		InterfaceManager.Instance.SfxToggleButtonPressed(sfxToggleButton);
@@ -229,9 +231,11 @@ public class MainPanel : BaseLvlPanel
 	
 	private void MusicToggleButtonPressed()
 	{
-		// if the About panel is up, don't allow input through
+		// if the About panel is up, don't allow input through; the toggle has already stepped
+		// its own state, so it is set back from AudioManager
 		if(MenuSystem.Instance.aboutPanel.transform.position == AboutPanel.BringInPosition)
 		{
+			InterfaceManager.Instance.UpdateSFXMusicButtons();
 			return;	
 		}
 		InterfaceManager.Instance.MusicToggleButtonPressed(musicToggleButton);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds a tweet while the player signs in to Twitter, and posts it once Twitter is authorised.
-/// BriskGame adds it at the end of a game and removes it again.
+/// BriskGame adds it when the social panel opens or a game ends, and removes it again.
 /// </summary>
 public class SocialTwitterUpdate : MonoBehaviour
 {

@@ -14,9 +14,9 @@ public class SocialNetworkManager
 		Debug.Log("SocialNetworkManager: Initialize");
 	}
 
+	// Asked every frame while a tweet waits (SocialTwitterUpdate), so not logged.
 	public bool IsTwitterAuthorized()
 	{
-		Debug.Log("SocialNetworkManager: IsTwitterAuthorized, nobody signed in");
 		return false;
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaObject: there is no JNI here; calls are logged and answer default values.
+// Stand-in for UnityEngine.AndroidJavaObject: there is no JNI here; calls are logged and answer what the host set (EngineHost.AnswerJava), else default values.
 namespace UnityEngine
 {
 	public class AndroidJavaObject : System.IDisposable
@@ -18,6 +18,11 @@ namespace UnityEngine
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
 			Log("CallStatic", methodName, args);
+			object answer;
+			if (EngineHost.sJavaAnswers.TryGetValue(mClassName + "." + methodName, out answer))
+			{
+				return (ReturnType)answer;
+			}
 			return default(ReturnType);
 		}
 

@@ -15,6 +15,7 @@ namespace UnityEngine
 		float mResumeAt;
 		int mYieldFrame;
 		bool mDone;
+		Coroutine mParent;
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -25,6 +26,8 @@ namespace UnityEngine
 			return c;
 		}
 
+		// As in Unity, a routine waiting on another goes on as soon as that one ends (at once if it ended
+		// while being started).
 		void Step()
 		{
 			bool more = false;
@@ -39,6 +42,10 @@ namespace UnityEngine
 			if (!more)
 			{
 				mDone = true;
+				if (mParent != null && sWaiting.Remove(mParent))
+				{
+					mParent.Step();
+				}
 				return;
 			}
 			mWait = mRoutine.Current;
@@ -50,6 +57,15 @@ namespace UnityEngine
 			else if (mWait is IEnumerator)
 			{
 				mWait = Start(mOwner, (IEnumerator)mWait);
+			}
+			if (mWait is Coroutine)
+			{
+				if (((Coroutine)mWait).mDone)
+				{
+					Step();
+					return;
+				}
+				((Coroutine)mWait).mParent = this;
 			}
 			sWaiting.Add(this);
 		}

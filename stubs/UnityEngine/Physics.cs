@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics: rigidbody integration and trigger-enter messages, once a frame.
+// Stand-in for UnityEngine.Physics: rigidbody integration and trigger enter and exit messages, once a frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -76,27 +76,41 @@ namespace UnityEngine
 					}
 				}
 			}
+			// Pairs that stopped touching while both colliders are still on.
+			List<KeyValuePair<Collider, Collider>> exited = new List<KeyValuePair<Collider, Collider>>();
+			foreach (KeyValuePair<Collider, Collider> pair in sOverlaps)
+			{
+				if (!overlaps.Contains(pair) && !overlaps.Contains(new KeyValuePair<Collider, Collider>(pair.Value, pair.Key)) && colliders.Contains(pair.Key) && colliders.Contains(pair.Value))
+				{
+					exited.Add(pair);
+				}
+			}
 			sOverlaps = overlaps;
 
 			for (int i = 0; i < entered.Count; i++)
 			{
-				SendTriggerEnter(entered[i].Key, entered[i].Value);
-				SendTriggerEnter(entered[i].Value, entered[i].Key);
+				SendTrigger("OnTriggerEnter", entered[i].Key, entered[i].Value);
+				SendTrigger("OnTriggerEnter", entered[i].Value, entered[i].Key);
+			}
+			for (int i = 0; i < exited.Count; i++)
+			{
+				SendTrigger("OnTriggerExit", exited[i].Key, exited[i].Value);
+				SendTrigger("OnTriggerExit", exited[i].Value, exited[i].Key);
 			}
 		}
 
 		// As in Unity, the message goes to the collider's object and to its rigidbody's object.
-		static void SendTriggerEnter(Collider self, Collider other)
+		static void SendTrigger(string message, Collider self, Collider other)
 		{
 			if (self == null || other == null)
 			{
 				return;
 			}
-			self.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+			self.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
 			Rigidbody body = AttachedRigidbody(self);
 			if (body != null && body.gameObject != self.gameObject)
 			{
-				body.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+				body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
