@@ -42,7 +42,7 @@ public static class BriskPanels
 	}
 
 	// In GUI-camera space (the GUI camera at x -2000, orthographic size 5): screen pixel (864, 544) from the top left.
-	public static readonly Vector3 GaugeButtonPosition = new Vector3(-1994f, -3.5f, 10f);
+	static readonly Vector3 GaugeButtonPosition = new Vector3(-1994f, -3.5f, 10f);
 
 	public static GameObject GameStatePrefab()
 	{

@@ -50,7 +50,8 @@ public static class BriskRound
 	}
 
 	// A target model: one animation over two cube parts, head above torso, 1.2 units wide and 2.4 tall. The
-	// model gives each part its trigger box, which the saber cuts through.
+	// model gives each part its trigger box, which the saber cuts through; a cut flashes at a part's spark
+	// joint ("<part>_spark").
 	static GameObject Model(string name)
 	{
 		GameObject model = EngineHost.CreatePrefab(name);
@@ -71,6 +72,7 @@ public static class BriskRound
 		part.transform.localScale = Vector3.one * 1.2f;
 		part.AddComponent<MeshFilter>().mesh = Cube();
 		part.AddComponent<MeshRenderer>().sharedMaterial = material;
+		new GameObject(name + "_spark").transform.parent = part.transform;
 	}
 
 	// A unit cube's corners (bounds are all that is read).

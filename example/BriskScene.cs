@@ -59,13 +59,14 @@ public static class BriskScene
 		spawns.TimeModeLight = "TimeModeLight";
 		spawns.SurvivalDark = "SurvivalDark";
 		spawns.TimeModeDark = "TimeModeDark";
-		// Below the view, launching upwards (a spawn point's forward axis is the launch direction).
+		// Below the view, so a waiting target is out of sight, launching upwards (a spawn point's forward axis is
+		// the launch direction).
 		spawns.spawnPoints = new SpawnPointManager.SpawnPoint[SpawnPointNames.Length];
 		for (int i = 0; i < SpawnPointNames.Length; i++)
 		{
 			GameObject point = new GameObject(SpawnPointNames[i]);
 			point.transform.parent = spawns.transform;
-			point.transform.position = new Vector3(-4f + 4f * i, -6f, 0f);
+			point.transform.position = new Vector3(-4f + 4f * i, -6.5f, 0f);
 			point.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 			spawns.spawnPoints[i] = new SpawnPointManager.SpawnPoint();
 			spawns.spawnPoints[i].transform = point.transform;

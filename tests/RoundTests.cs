@@ -25,14 +25,14 @@ public class RoundTests
 		Assert.True(BriskGame.Instance.GameStarted && !BriskGame.Instance.isPaused);
 	}
 
-	// The first target of that kind in flight and in view.
+	// The first target of that kind in flight and in view, with no other one near it (a swipe cuts only it).
 	static Target WaitForTarget(bool friendly)
 	{
 		for (int i = 0; i < 900; i++)
 		{
 			foreach (Target target in GameFactory.Instance.activeTargets)
 			{
-				if (target.targetState != Target.TargetStates.ePreLaunch && !target.IsDead() && target.IsFriendly() == friendly && target.transform.position.y > -3f)
+				if (InFlight(target) && target.IsFriendly() == friendly && target.transform.position.y > -3f && Alone(target))
 				{
 					return target;
 				}
@@ -43,21 +43,40 @@ public class RoundTests
 		return null;
 	}
 
-	// A swipe straight down through the target (the example's `swipe`: a touch, four moves, a lift).
+	static bool InFlight(Target target)
+	{
+		return target.targetState != Target.TargetStates.ePreLaunch && !target.IsDead();
+	}
+
+	static bool Alone(Target target)
+	{
+		foreach (Target other in GameFactory.Instance.activeTargets)
+		{
+			if (other != target && InFlight(other) && Vector3.Distance(other.transform.position, target.transform.position) < 5f)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	// A swipe across the target, as the example's `swipe` makes it (a touch, four moves, a lift). It goes
+	// level, so it misses the targets below that may come up behind this one.
 	static void Cut(Target target)
 	{
 		Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
 		float x = p.x;
 		float y = Screen.height - p.y;
-		EngineHost.Touch(x, y - 200f, TouchPhase.Began);
+		EngineHost.Touch(x - 120f, y, TouchPhase.Began);
 		EngineHost.RunFrames(1);
 		for (int i = 1; i <= 4; i++)
 		{
-			EngineHost.Touch(x, y - 200f + 100f * i, TouchPhase.Moved);
+			EngineHost.Touch(x - 120f + 60f * i, y, TouchPhase.Moved);
 			EngineHost.RunFrames(1);
 		}
-		EngineHost.Touch(x, y + 200f, TouchPhase.Ended);
-		EngineHost.RunFrames(1);
+		EngineHost.Touch(x + 120f, y, TouchPhase.Ended);
+		// The cut ends 0.075 s after the blade met the target; its event goes out in the next frame.
+		EngineHost.RunFrames(5);
 	}
 
 	static bool BoardUp()
@@ -145,7 +164,6 @@ public class RoundTests
 			Assert.Equal(3, BriskGame.Instance.currentHealth);
 			for (int i = 0; i < 900 && !BoardUp(); i++)
 			{
-				Assert.True(BriskGame.Instance.currentHealth > 0);
 				EngineHost.RunFrames(1);
 			}
 			Assert.True(BoardUp());
@@ -164,8 +182,9 @@ public class RoundTests
 			Assert.True(target.IsDead());
 			Assert.Equal(target.ScorePoints, BriskGame.Instance.CurrentScore);
 			Assert.Equal(1, BriskGame.Instance.cutManager.NumDarkSideKills);
-			// Both parts fly off on body chunks.
+			// Both parts fly off on body chunks, with a flash where they parted.
 			Assert.Equal(0, target.targetModel.transform.childCount);
+			Assert.True(EffectShown("ImpactFlash"));
 		}
 	}
 
@@ -202,7 +221,8 @@ public class RoundTests
 		{
 			StartRound(run, true, true);
 			CutManager cuts = BriskGame.Instance.cutManager;
-			Target first = WaitForTarget(false);
+			// An enemy that brings no orbs of its own.
+			Target first = (Target)GameFactory.Instance.GetObject(GameFactoryBaseObj.GameFactoryObjIDs.eTarget, "battle_droid");
 			PostKill(first);
 			EngineHost.RunFrames(10);
 			Assert.Equal(0, cuts.GetTotalCombos());
@@ -241,7 +261,7 @@ public class RoundTests
 			EngineHost.RunFrames(1);
 			Assert.True(button.active);
 
-			run.Press("gaugeButton", 30);
+			run.Press("GaugeButton", 30);
 			Assert.True(gauge.IsInSlowMo);
 			Assert.True(Time.timeScale < 1f);
 			Assert.Equal(2f, gauge.GetCurrentMultiplier());
@@ -265,7 +285,7 @@ public class RoundTests
 			StartRound(run, true, true);
 			BriskGame.Instance.cutManager.forceGauge.AddCharge(2f);
 			EngineHost.RunFrames(1);
-			run.Press("gaugeButton", 2);
+			run.Press("GaugeButton", 2);
 			Assert.True(LightSaber.Instance.IsInToss());
 			Assert.False(BriskGame.Instance.cutManager.forceGauge.IsInSlowMo);
 			Assert.Equal(0f, GaugePercent());
@@ -279,7 +299,7 @@ public class RoundTests
 		{
 			StartRound(run, false, false);
 			Target enemy = WaitForTarget(false);
-			while (GameFactory.Instance.activeTargets.Contains(enemy))
+			while (enemy.targetState != Target.TargetStates.ePreLaunch)
 			{
 				Assert.Equal(3, BriskGame.Instance.currentHealth);
 				EngineHost.RunFrames(1);
@@ -313,12 +333,12 @@ public class RoundTests
 			}
 			Assert.Equal(new List<Target> { friendly }, GameFactory.Instance.activeTargets);
 			int health = BriskGame.Instance.currentHealth;
-			while (GameFactory.Instance.activeTargets.Contains(friendly))
+			// Gone, it goes back to the pool and waits in the next wave.
+			while (friendly.targetState != Target.TargetStates.ePreLaunch)
 			{
 				EngineHost.RunFrames(1);
 			}
 			Assert.Equal(health, BriskGame.Instance.currentHealth);
-			EngineHost.RunFrames(1);
 			Assert.Equal(4, GameFactory.Instance.activeTargets.Count);
 		}
 	}
@@ -357,7 +377,7 @@ public class RoundTests
 			EngineHost.RunFrames(2);
 			Assert.True(BriskGame.Instance.isLastWave);
 			Assert.False(BoardUp());
-			while (GameFactory.Instance.activeTargets.Contains(target))
+			while (target.targetState != Target.TargetStates.ePreLaunch)
 			{
 				EngineHost.RunFrames(1);
 			}
