@@ -130,13 +130,24 @@ public static class Program
 				Swipe(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]));
 				return true;
 			case "press":
-				if (w.Length != 2)
+				if (w.Length != 2 && w.Length != 3)
 				{
 					return false;
 				}
-				if (!UIHostInput.Press(w[1]))
+				if (!UIHostInput.Press(w[1], w.Length == 3 ? int.Parse(w[2]) : 0))
 				{
 					Console.WriteLine("no control named " + w[1] + " is on screen");
+				}
+				EngineHost.RunFrames(1);
+				return true;
+			case "scroll":
+				if (w.Length != 3)
+				{
+					return false;
+				}
+				if (!UIHostInput.Scroll(w[1], int.Parse(w[2])))
+				{
+					Console.WriteLine("no list named " + w[1] + " is on screen");
 				}
 				EngineHost.RunFrames(1);
 				return true;

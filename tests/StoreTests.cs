@@ -95,17 +95,19 @@ public class StoreTests
 			Assert.Equal("0%", panel.percentText.Text);
 			Assert.Equal("0%", MenuSystem.Instance.mainPanel.percentText.Text);
 
+			// The list shows the selected item and its neighbours; the first is the unlocked hilt before it.
 			run.Press("ItemButton");
 			Assert.Equal("ITEM PERMANENTLY UNCAPPED!", GenericSystem.Instance.genericPanel.panelTitle.Text);
-			Assert.Equal("Thanks to all the players entering Zestly Codes, this character is now permanently uncapped.", GenericSystem.Instance.genericPanel.text1.Text);
+			Assert.Equal("Thanks to all the players entering Zestly Codes, this lightsaber is now permanently uncapped.", GenericSystem.Instance.genericPanel.text1.Text);
 		}
 	}
 
-	// Items past the first three are hidden in the list (FixScrollList), out of a press's reach: the tap goes to the
-	// item's button the way the kit delivers it.
-	static void Tap(StoreItemContainer item)
+	// A drag brings the item to the list's scroll point, between its two shown neighbours; then a tap on it.
+	static void Tap(int index)
 	{
-		item.itemButton.scriptWithMethodToInvoke.Invoke(item.itemButton.methodToInvoke, 0.0f);
+		Assert.True(UIHostInput.Scroll("storeItemList", index));
+		EngineHost.RunFrames(1);
+		Assert.True(UIHostInput.Press("ItemButton", 1));
 		EngineHost.RunFrames(2);
 	}
 
@@ -117,7 +119,7 @@ public class StoreTests
 			EnterCodePanel panel = OpenGearPanel(run);
 			GenericPanel popUp = GenericSystem.Instance.genericPanel;
 
-			Tap(Item(panel, 6));
+			Tap(6);
 			Assert.Equal("locked Green Hilt", Item(panel, 6).CurrentStatus + " " + Item(panel, 6).CharName);
 			Assert.Equal("ITEM UNAVAILABLE", popUp.panelTitle.Text);
 			Assert.StartsWith("Easy does it, Jedi$. More cap codes must be entered before this lightsaber will be released", popUp.text1.Text);
@@ -125,7 +127,7 @@ public class StoreTests
 
 			// The shipped table has no easter egg.
 			Item(panel, 1).UpdateStatus(ItemStatus.easter_egg);
-			Tap(Item(panel, 1));
+			Tap(1);
 			Assert.Equal("ITEM UNAVAILABLE!", popUp.panelTitle.Text);
 			Assert.Equal("Go to                                and watch 'Yoda. Maul. The ultimate brawl' for hints to release this character.", popUp.text1.Text);
 		}

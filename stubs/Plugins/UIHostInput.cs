@@ -1,4 +1,5 @@
 // Host side of the UI kit stand-in: a touch on a control found by its object name, delivered as the kit's input pass would.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class UIHostInput
@@ -7,7 +8,13 @@ public static class UIHostInput
 	// shown control has that name.
 	public static bool Press(string objectName)
 	{
-		AutoSpriteControlBase control = Find(objectName, typeof(AutoSpriteControlBase));
+		return Press(objectName, 0);
+	}
+
+	// The index-th (from 0, in scene order) of the shown controls of that name, as the store's items side by side.
+	public static bool Press(string objectName, int index)
+	{
+		AutoSpriteControlBase control = Find(objectName, typeof(AutoSpriteControlBase), index);
 		if (control == null)
 		{
 			return false;
@@ -20,7 +27,7 @@ public static class UIHostInput
 	// shown text field has that name.
 	public static bool Type(string objectName, string text)
 	{
-		UITextField field = (UITextField)Find(objectName, typeof(UITextField));
+		UITextField field = (UITextField)Find(objectName, typeof(UITextField), 0);
 		if (field == null)
 		{
 			return false;
@@ -28,6 +35,20 @@ public static class UIHostInput
 		Touch(field);
 		field.Text = text;
 		return true;
+	}
+
+	// A drag that stops with item index at the list's scroll point. False when no active list has that name.
+	public static bool Scroll(string listName, int index)
+	{
+		foreach (UIScrollList list in Object.FindObjectsOfType(typeof(UIScrollList)))
+		{
+			if (list.name == listName)
+			{
+				list.ScrollToItem(index, 0.0f);
+				return true;
+			}
+		}
+		return false;
 	}
 
 	static void Touch(AutoSpriteControlBase control)
@@ -39,9 +60,10 @@ public static class UIHostInput
 	// FindObjectsOfType leaves out inactive objects, which a touch can't reach either. A control on a
 	// panel that is up wins over one of the same name outside the panels (the About panel is shown by
 	// moving it into view, not through a UIPanelManager).
-	static AutoSpriteControlBase Find(string objectName, System.Type type)
+	static AutoSpriteControlBase Find(string objectName, System.Type type, int index)
 	{
-		AutoSpriteControlBase outside = null;
+		List<AutoSpriteControlBase> onPanels = new List<AutoSpriteControlBase>();
+		List<AutoSpriteControlBase> outside = new List<AutoSpriteControlBase>();
 		Object[] found = Object.FindObjectsOfType(type);
 		for (int i = 0; i < found.Length; i++)
 		{
@@ -50,18 +72,21 @@ public static class UIHostInput
 			{
 				continue;
 			}
-			for (Transform t = control.transform; t != null; t = t.parent)
+			Transform t = control.transform;
+			while (t != null && t.GetComponent<UIPanelBase>() == null)
 			{
-				if (t.GetComponent<UIPanelBase>() != null)
-				{
-					return control;
-				}
+				t = t.parent;
 			}
-			if (outside == null)
+			if (t != null)
 			{
-				outside = control;
+				onPanels.Add(control);
+			}
+			else
+			{
+				outside.Add(control);
 			}
 		}
-		return outside;
+		List<AutoSpriteControlBase> shown = onPanels.Count > 0 ? onPanels : outside;
+		return index < shown.Count ? shown[index] : null;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the EZ GUI scroll list: makes items from a prefab, holds them in order and keeps the scroll position (0 top, 1 end).
+// Stand-in for the EZ GUI scroll list: makes items from a prefab, holds them in order, keeps the scroll position (0 top, 1 end) and clips the items to its view.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,11 +8,16 @@ public class UIScrollList : MonoBehaviour
 
 	List<IUIListObject> items = new List<IUIListObject>();
 	float scrollPosition;
+	bool moved;
 
 	public float ScrollPosition
 	{
 		get { return scrollPosition; }
-		set { scrollPosition = value; }
+		set
+		{
+			scrollPosition = value;
+			moved = true;
+		}
 	}
 
 	public int Count
@@ -64,5 +69,22 @@ public class UIScrollList : MonoBehaviour
 	public void ScrollToItem(int index, float scrollTime)
 	{
 		scrollPosition = (index + 0.5f) / items.Count;
+		moved = true;
+	}
+
+	// The view holds three slots: after a move the item at the scroll point and its neighbours are shown, the
+	// others hidden. Late in the frame, so it has the last word over what the game hid in that frame.
+	void LateUpdate()
+	{
+		if (!moved)
+		{
+			return;
+		}
+		moved = false;
+		int at = (int)(scrollPosition * items.Count);
+		for (int i = 0; i < items.Count; i++)
+		{
+			((UIListItemContainer)items[i]).Hide(i < at - 1 || i > at + 1);
+		}
 	}
 }
