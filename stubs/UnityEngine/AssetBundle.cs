@@ -16,12 +16,12 @@ namespace UnityEngine
 			get { return mAssets.Length > 0 ? mAssets[0] : null; }
 		}
 
-		// Done at once. An unknown name fails like a corrupt file, and a bundle can't be loaded twice
+		// Done from the next frame on, as Unity's load is asynchronous. An unknown name fails like a corrupt file, and a bundle can't be loaded twice
 		// before Unload; both leave assetBundle null.
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
 		{
 			AssetBundleCreateRequest request = new AssetBundleCreateRequest();
-			request.mDone = true;
+			request.mMadeInFrame = Time.sFrame;
 			string key = System.Text.Encoding.UTF8.GetString(binary).Trim();
 			System.Func<Object[]> build;
 			if (!sBuilders.TryGetValue(key, out build))

@@ -4,10 +4,12 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool mDone;
+		// A request made in one frame is done from the next one on (-1: only mDone counts).
+		internal int mMadeInFrame = -1;
 
 		public bool isDone
 		{
-			get { return mDone; }
+			get { return mDone || (mMadeInFrame >= 0 && Time.sFrame > mMadeInFrame); }
 		}
 	}
 }
