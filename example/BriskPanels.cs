@@ -8,7 +8,7 @@ using UnityEngine;
 public static class BriskPanels
 {
 	// The store and hilt icons, one per props table row (Resources/Properties/), and the fallback.
-	static readonly string[] StoreIconNames = { "A_Default", "Battle_Droid", "Dark_Drone", "JarJar", "Light_Drone", "Brisk_Hilt", "Dark_Hilt", "Green_Hilt", "Purple_Hilt" };
+	static readonly string[] StoreIconNames = { "A_Default", "Battle_Droid", "Dark_Drone", "JarJar", "Light_Drone", "Brisk_Hilt", "Dark_Hilt", "Green_Hilt", "Purple_Hilt", "Light_Boss" };
 
 	public static GameObject MenuStatePrefab()
 	{

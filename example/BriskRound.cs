@@ -24,7 +24,7 @@ public static class BriskRound
 
 	public static Object[] TargetsLight()
 	{
-		return Bundle("TargetsLight", AssetBundleBase.BundleType.eHotSwap, Model("Light_Drone"));
+		return Bundle("TargetsLight", AssetBundleBase.BundleType.eHotSwap, Model("Light_Drone"), Boss("Light_Boss"));
 	}
 
 	public static Object[] TargetsDark()
@@ -61,6 +61,19 @@ public static class BriskRound
 		Part("torso", model.transform, -0.6f, material);
 		model.AddComponent<Animation>();
 		model.AddComponent<TargetModel>();
+		return model;
+	}
+
+	// The boss: a target model with a hit box in its middle. While it lives, a cut counts only with the saber
+	// in that box (TargetModel.AddCut).
+	static GameObject Boss(string name)
+	{
+		GameObject model = Model(name);
+		GameObject box = new GameObject("bossHitBox");
+		box.transform.parent = model.transform;
+		BoxCollider hitBox = box.AddComponent<BoxCollider>();
+		hitBox.size = new Vector3(0.8f, 0.8f, 1.2f);
+		model.GetComponent<TargetModel>().bossHitBox = hitBox;
 		return model;
 	}
 

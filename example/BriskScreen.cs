@@ -65,6 +65,13 @@ public static class BriskScreen
 		{
 			BriskGame game = BriskGame.Instance;
 			Console.WriteLine("  score " + game.CurrentScore + ", health " + game.currentHealth + ", time " + game.currentTime.ToString("F1") + " s");
+			// The results board's figures beside its texts: the score its tally counts up to and the best for this
+			// side and mode.
+			BonusBoardPanel board = GameSystem.Instance != null ? GameSystem.Instance.bonusBoardPanel : null;
+			if (board != null && board.IsOpen())
+			{
+				Console.WriteLine("  results board: counts up to " + game.CurrentScore + ", best " + game.bestScore + " (" + (game.Allegiance ? "light" : "dark") + " side, " + (game.TimeTrial ? "time trial" : "survival") + ")");
+			}
 			// The targets in flight, where a swipe meets them (pixels from the top left); friendlies glow.
 			foreach (Target target in GameFactory.Instance.activeTargets)
 			{
@@ -73,6 +80,12 @@ public static class BriskScreen
 					Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
 					Console.WriteLine("  target " + target.name + " at " + p.x.ToString("F0") + "," + (Screen.height - p.y).ToString("F0") + (target.IsFriendly() ? " (friendly)" : ""));
 				}
+			}
+			// Boss mode: the HUD's boss bars, its health and the share of its cut window left.
+			HudPanel hud = GameSystem.Instance != null ? GameSystem.Instance.hudPanel : null;
+			if (GameMode.CurrentGame != null && GameMode.CurrentGame.bossManager.IsInBossMode && hud != null)
+			{
+				Console.WriteLine("  boss mode: boss health " + (hud.BossHealthProgressBar.Value * 100f).ToString("F0") + "%, window left " + (hud.BossTimeProgressBar.Value * 100f).ToString("F0") + "%");
 			}
 		}
 	}
@@ -100,6 +113,10 @@ public static class BriskScreen
 			else if (control is UITextField)
 			{
 				line += "(text field)";
+			}
+			else if (!string.IsNullOrEmpty(control.Text))
+			{
+				line += "(\"" + control.Text + "\")";
 			}
 		}
 		if (line != string.Empty)

@@ -24,14 +24,17 @@ public static class LevelData
 		WriteMode("SurvivalDark", true, 0.0f, "WaveDark01");
 		WriteMode("TimeModeDark", true, 61.0f, "WaveDark01");
 
-		// Each wave: three enemies, then one target of the player's own side (a friendly).
-		WriteWave("WaveLight01", new string[] { "battle_droid", "dark_drone" }, "jarjar");
-		WriteWave("WaveDark01", new string[] { "jarjar", "light_drone" }, "battle_droid");
+		// Each wave: three enemies, then one target of the player's own side (a friendly); the dark side's
+		// wave ends with a boss.
+		WriteWave("WaveLight01", new string[] { "battle_droid", "dark_drone" }, "jarjar", null);
+		WriteWave("WaveDark01", new string[] { "jarjar", "light_drone" }, "battle_droid", "light_boss");
 
 		WriteTarget("battle_droid", "Battle_Droid", true, 100, false, TargetEditorData.TrajectoryType.eCharacter);
 		WriteTarget("dark_drone", "Dark_Drone", true, 150, true, TargetEditorData.TrajectoryType.eRandomRotation);
 		WriteTarget("jarjar", "JarJar", false, 100, false, TargetEditorData.TrajectoryType.eCharacter);
 		WriteTarget("light_drone", "Light_Drone", false, 150, true, TargetEditorData.TrajectoryType.eRandomRotation);
+		// Five cuts kill the boss; its bonus is 500 plus up to 500 more for the time left in its window.
+		WriteTarget("light_boss", "Light_Boss", false, 1000, false, TargetEditorData.TrajectoryType.eCharacter, true, 5);
 
 		WriteCutData();
 
@@ -66,12 +69,16 @@ public static class LevelData
 		mode.Save();
 	}
 
-	static void WriteWave(string name, string[] enemies, string friendly)
+	static void WriteWave(string name, string[] enemies, string friendly, string boss)
 	{
 		WaveEditorData wave = new WaveEditorData();
 		wave.WaveName = name;
 		wave.Difficulty = 1;
 		wave.SubWaves = new SubWaveEditorData[] { SubWave(3, enemies, 0.0f, 1.0f), SubWave(1, new string[] { friendly }, 0.5f, 5.0f) };
+		if (boss != null)
+		{
+			wave.SubWaves = new SubWaveEditorData[] { wave.SubWaves[0], wave.SubWaves[1], SubWave(1, new string[] { boss }, 0.5f, 1.0f) };
+		}
 		wave.Save();
 	}
 
@@ -104,14 +111,15 @@ public static class LevelData
 		return subWave;
 	}
 
-	static void WriteTarget(string name, string prefab, bool isDark, int score, bool fillGauge, TargetEditorData.TrajectoryType trajectory)
+	static void WriteTarget(string name, string prefab, bool isDark, int score, bool fillGauge, TargetEditorData.TrajectoryType trajectory, bool isBoss = false, int hitPoints = 1)
 	{
 		TargetEditorData target = new TargetEditorData();
 		target.Name = name;
 		target.TargetPrefab = prefab;
 		target.Difficulty = 1;
 		target.AttackPoints = 1;
-		target.DamageMeter = 1;
+		target.DamageMeter = hitPoints;
+		target.IsBoss = isBoss;
 		target.Mass = 1.0f;
 		target.IsDark = isDark;
 		target.ScorePoints = score;

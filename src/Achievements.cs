@@ -236,7 +236,7 @@ public class Achievements
 		                                          earnedDescription, (float)1, (isComplete?1:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
 		                                          points, false, true);
 		// Both mode conditions below also use ID 0, the same as this score condition.
-		achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eStayComplete, sessionPoints, string.Empty), false);
+		achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eReset, sessionPoints, string.Empty), false);
 		if (forceTimeTrial)
 		{
 			achievement.AddCondition(new Condition(0, Condition.eConditionType.eGameIsTimeMode, Condition.eCompareType.eEqualsLimit, Condition.eCompletionType.eReset,
@@ -325,7 +325,7 @@ public class Achievements
 			                              points, false, true);
 			// The total variant gives the name condition a limit of 0, so the count is carried by
 			// the achievement limit of numKills rather than by the condition.
-			achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValueAndName, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eStayComplete, 0, target), false);
+			achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValueAndName, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eReset, 0, target), false);
 			AddTriggerForAchievement(achievement, TriggerID.eTargetTypeKillCountTotal);
 		}
 		if (forceTimeTrial)

@@ -44,7 +44,7 @@ public class DataTests : IDisposable
 
 		WaveEditorData wave = new WaveEditorData();
 		Assert.True(wave.Load("WaveDark01"));
-		Assert.Equal(2, wave.SubWaves.Length);
+		Assert.Equal(3, wave.SubWaves.Length);
 		Assert.Equal("SpawnRight", wave.SubWaves[0].spawnPointDatas[2].name);
 		Assert.Equal(600.0f, wave.SubWaves[0].spawnPointDatas[2].maxVelocityMagnitude);
 		Assert.Equal(new string[] { "jarjar", "light_drone" }, wave.SubWaves[0].targetTypes);
@@ -114,7 +114,7 @@ public class DataTests : IDisposable
 		{
 			Assert.Equal(i, columns[i]);
 		}
-		Assert.Equal(8, rows.count());
+		Assert.Equal(9, rows.count());
 		MObject[] hilt = (MObject[])rows.objectAtIndex(4);
 		Assert.Equal("Brisk_Hilt", hilt[PropDatabase.PropDatabase.UCI_NAME].valueAsString());
 		Assert.Equal("light", hilt[PropDatabase.PropDatabase.UCI_ALLIEGIANCE].valueAsString());
@@ -125,7 +125,7 @@ public class DataTests : IDisposable
 		// every shipped target's prefab has a row, and only the base content is unlocked
 		TargetUnlockManager.Instance.ReloadUnlockProperties();
 		string[] targets = Directory.GetFiles(Program.FindRepoRoot() + "/Resources/Data/Targets");
-		Assert.Equal(4, targets.Length);
+		Assert.Equal(5, targets.Length);
 		for (int i = 0; i < targets.Length; i++)
 		{
 			TargetEditorData target = new TargetEditorData();

@@ -7,7 +7,7 @@ using Xunit;
 public class RoundTests
 {
 	// Side and mode chosen on the game-mode panel, Play, then the first round's tutorial closed.
-	static void StartRound(GameRun run, bool light, bool timeTrial)
+	internal static void StartRound(GameRun run, bool light, bool timeTrial)
 	{
 		run.ToMainMenu();
 		run.Press("GameModeButton");
@@ -43,12 +43,12 @@ public class RoundTests
 		return null;
 	}
 
-	static bool InFlight(Target target)
+	internal static bool InFlight(Target target)
 	{
 		return target.targetState != Target.TargetStates.ePreLaunch && !target.IsDead();
 	}
 
-	static bool Alone(Target target)
+	internal static bool Alone(Target target)
 	{
 		foreach (Target other in GameFactory.Instance.activeTargets)
 		{
@@ -62,7 +62,7 @@ public class RoundTests
 
 	// A swipe across the target, as the example's `swipe` makes it (a touch, four moves, a lift). It goes
 	// level, so it misses the targets below that may come up behind this one.
-	static void Cut(Target target)
+	internal static void Cut(Target target)
 	{
 		Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
 		float x = p.x;
@@ -79,12 +79,12 @@ public class RoundTests
 		EngineHost.RunFrames(5);
 	}
 
-	static bool BoardUp()
+	internal static bool BoardUp()
 	{
 		return GameSystem.Instance.GetComponent<UIPanelManager>().CurrentPanel == GameSystem.Instance.bonusBoardPanel.GetComponent<UIPanelBase>();
 	}
 
-	static bool EffectShown(string name)
+	internal static bool EffectShown(string name)
 	{
 		foreach (Transform effect in ParticleEffectFactoryInterface.Instance.transform)
 		{
@@ -105,7 +105,7 @@ public class RoundTests
 	}
 
 	// A kill as TargetModel reports it.
-	static void PostKill(Target target)
+	internal static void PostKill(Target target)
 	{
 		CutEventData data = new CutEventData();
 		data.target = target;
@@ -263,6 +263,7 @@ public class RoundTests
 
 			run.Press("GaugeButton", 30);
 			Assert.True(gauge.IsInSlowMo);
+			Assert.Contains(EngineHost.log, line => line.Contains("force_gauge_usage"));
 			Assert.True(Time.timeScale < 1f);
 			Assert.Equal(2f, gauge.GetCurrentMultiplier());
 			float percent = GaugePercent();

@@ -98,7 +98,7 @@ public class StoreTests
 			// The list shows the selected item and its neighbours; the first is the unlocked hilt before it.
 			run.Press("ItemButton");
 			Assert.Equal("ITEM PERMANENTLY UNCAPPED!", GenericSystem.Instance.genericPanel.panelTitle.Text);
-			Assert.Equal("Thanks to all the players entering Zestly Codes, this lightsaber is now permanently uncapped.", GenericSystem.Instance.genericPanel.text1.Text);
+			Assert.Equal("Thanks to all the players entering Zestly Codes, this character is now permanently uncapped.", GenericSystem.Instance.genericPanel.text1.Text);
 		}
 	}
 
@@ -119,8 +119,8 @@ public class StoreTests
 			EnterCodePanel panel = OpenGearPanel(run);
 			GenericPanel popUp = GenericSystem.Instance.genericPanel;
 
-			Tap(6);
-			Assert.Equal("locked Green Hilt", Item(panel, 6).CurrentStatus + " " + Item(panel, 6).CharName);
+			Tap(7);
+			Assert.Equal("locked Green Hilt", Item(panel, 7).CurrentStatus + " " + Item(panel, 7).CharName);
 			Assert.Equal("ITEM UNAVAILABLE", popUp.panelTitle.Text);
 			Assert.StartsWith("Easy does it, Jedi$. More cap codes must be entered before this lightsaber will be released", popUp.text1.Text);
 			Assert.Equal("codes-promo.example", popUp.appLinkPrefab.GetComponent<UIButton>().Text);
