@@ -51,7 +51,14 @@ public class StandInServer
 				// the listener was stopped
 				return;
 			}
-			Handle(context);
+			try
+			{
+				Handle(context);
+			}
+			catch(Exception e) when (e is ObjectDisposedException || e is HttpListenerException)
+			{
+				// stopped, or the client went away, while the reply was under way
+			}
 		}
 	}
 
