@@ -11,7 +11,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string dataPath = FindRepoRoot();
-		string persistentPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".brisk-example");
+		string persistentPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".saber-example");
 		string scene = BootScene.Name;
 		bool writeLevelData = false;
 		bool noServer = false;
@@ -44,7 +44,7 @@ public static class Program
 			}
 			else
 			{
-				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.brisk-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ") | --write-level-data (writes Resources/Data/ with the game's Save() methods, then exits) | --no-server (the game server stand-in is not started) | --memory MB (the device memory the game is told, default: this machine's)");
+				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.saber-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ") | --write-level-data (writes Resources/Data/ with the game's Save() methods, then exits) | --no-server (the game server stand-in is not started) | --memory MB (the device memory the game is told, default: this machine's)");
 				return 2;
 			}
 		}
@@ -242,14 +242,14 @@ public static class Program
 		Console.WriteLine("==");
 	}
 
-	// The folder holding Brisk.slnx, looked for above the program, then above the working directory.
+	// The folder holding Game.slnx, looked for above the program, then above the working directory.
 	public static string FindRepoRoot()
 	{
 		foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 		{
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 			{
-				if (File.Exists(Path.Combine(d.FullName, "Brisk.slnx")))
+				if (File.Exists(Path.Combine(d.FullName, "Game.slnx")))
 				{
 					return d.FullName;
 				}
