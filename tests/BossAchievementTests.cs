@@ -48,6 +48,17 @@ public class BossAchievementTests
 		Assert.True(RoundTests.BoardUp());
 	}
 
+	// A dark time trial up to the boss's first cut, which puts it in boss mode; health as it was before the cut.
+	static Target FirstBossCut(GameRun run, out int health)
+	{
+		RoundTests.StartRound(run, false, true);
+		Target boss = WaitFor("light_boss");
+		health = BriskGame.Instance.currentHealth;
+		RoundTests.Cut(boss);
+		Assert.True(GameMode.CurrentGame.bossManager.IsInBossMode);
+		return boss;
+	}
+
 	// The first cut puts the boss in boss mode: the camera closes in and time all but stops. Four more cuts
 	// in its 5 s window kill it for a bonus of 500 plus up to 500 by the time left, and the view comes back.
 	[Fact]
@@ -55,12 +66,9 @@ public class BossAchievementTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			RoundTests.StartRound(run, false, true);
-			Target boss = WaitFor("light_boss");
+			int health;
+			Target boss = FirstBossCut(run, out health);
 			BossManager bosses = GameMode.CurrentGame.bossManager;
-			int health = BriskGame.Instance.currentHealth;
-			RoundTests.Cut(boss);
-			Assert.True(bosses.IsInBossMode);
 			Assert.Equal(Target.TargetStates.eBossHit, boss.targetState);
 			Assert.Equal(4f, boss.HitPoints);
 			EngineHost.RunFrames(15);
@@ -89,12 +97,9 @@ public class BossAchievementTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			RoundTests.StartRound(run, false, true);
-			Target boss = WaitFor("light_boss");
+			int health;
+			Target boss = FirstBossCut(run, out health);
 			BossManager bosses = GameMode.CurrentGame.bossManager;
-			int health = BriskGame.Instance.currentHealth;
-			RoundTests.Cut(boss);
-			Assert.True(bosses.IsInBossMode);
 			// The zoom in (0.5 s) and the window (5 s).
 			EngineHost.RunFrames(150);
 			Assert.Equal(health, BriskGame.Instance.currentHealth);

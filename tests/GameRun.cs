@@ -52,6 +52,22 @@ public sealed class GameRun : IDisposable
 		EngineHost.RunFrames(frames);
 	}
 
+	// Side and mode chosen on the game-mode panel, then Play: the round (and its first-round tutorial) is up.
+	public void Play(bool light, bool timeTrial)
+	{
+		Press("GameModeButton");
+		if (BriskGame.Instance.Allegiance != light)
+		{
+			Press("AllegianceButton");
+		}
+		if (BriskGame.Instance.TimeTrial != timeTrial)
+		{
+			Press("GameModeButton");
+		}
+		Press("PlayButton", 200);
+		Assert.IsType<SMGameState>(State);
+	}
+
 	public void Dispose()
 	{
 		if (server != null)

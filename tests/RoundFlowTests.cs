@@ -8,22 +8,6 @@ using Xunit;
 // board, from the game-mode panel's Play as the example's typed commands make them.
 public class RoundFlowTests
 {
-	// Side and mode chosen on the game-mode panel, then Play: the round is up, its first-round tutorial too.
-	static void StartRound(GameRun run, bool light, bool timeTrial)
-	{
-		run.Press("GameModeButton");
-		if (BriskGame.Instance.Allegiance != light)
-		{
-			run.Press("AllegianceButton");
-		}
-		if (BriskGame.Instance.TimeTrial != timeTrial)
-		{
-			run.Press("GameModeButton");
-		}
-		run.Press("PlayButton", 200);
-		Assert.IsType<SMGameState>(GameRun.State);
-	}
-
 	// The panel is the one its system's panel manager has up.
 	static bool Up(Component panel)
 	{
@@ -81,7 +65,7 @@ public class RoundFlowTests
 		using (GameRun run = new GameRun())
 		{
 			run.ToMainMenu();
-			StartRound(run, true, false);
+			run.Play(true, false);
 			GenericPanel popUp = GenericSystem.Instance.genericPanel;
 			Assert.True(Up(popUp));
 			Assert.Equal("TUTORIAL", popUp.panelTitle.Text);
@@ -113,7 +97,7 @@ public class RoundFlowTests
 				file.Write((int)TutorialManager.TutorialTriggerIDs.eStartSurvivalMode);
 				file.Close();
 				run.ToMainMenu();
-				StartRound(run, true, timeTrial);
+				run.Play(true, timeTrial);
 				Assert.Equal(timeTrial, Up(GenericSystem.Instance.genericPanel));
 				Assert.Equal(timeTrial, BriskGame.Instance.isPaused);
 				Assert.Equal(timeTrial ? new List<int> { 1 } : new List<int> { 0, 1, 0 }, SavedTutorial(run));
@@ -135,7 +119,7 @@ public class RoundFlowTests
 		using (GameRun run = new GameRun())
 		{
 			run.ToMainMenu();
-			StartRound(run, true, true);
+			run.Play(true, true);
 			run.Press("Button1");
 			PausePanel pausePanel = PauseSystem.Instance.pausePanel;
 
@@ -175,7 +159,7 @@ public class RoundFlowTests
 		using (GameRun run = new GameRun())
 		{
 			run.ToMainMenu();
-			StartRound(run, true, true);
+			run.Play(true, true);
 			run.Press("Button1", 60);
 			BriskGame.Instance.AddScore(300, true, true);
 			run.Press("PauseButton");
@@ -210,7 +194,7 @@ public class RoundFlowTests
 		{
 			run.ToMainMenu();
 			run.Press("SfxToggleButton");
-			StartRound(run, true, true);
+			run.Play(true, true);
 			run.Press("Button1");
 			run.Press("PauseButton");
 			PausePanel pausePanel = PauseSystem.Instance.pausePanel;
@@ -236,7 +220,7 @@ public class RoundFlowTests
 		using (GameRun run = new GameRun())
 		{
 			run.ToMainMenu();
-			StartRound(run, true, false);
+			run.Play(true, false);
 			run.Press("Button1", 30);
 			EndSurvivalRound(2, 1500);
 			BonusBoardPanel board = GameSystem.Instance.bonusBoardPanel;
@@ -266,7 +250,7 @@ public class RoundFlowTests
 		using (GameRun run = new GameRun())
 		{
 			run.ToMainMenu();
-			StartRound(run, true, false);
+			run.Play(true, false);
 			run.Press("Button1", 30);
 			EndSurvivalRound(2, 1500);
 			int best = BriskGame.Instance.CurrentScore;

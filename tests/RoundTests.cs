@@ -10,17 +10,7 @@ public class RoundTests
 	internal static void StartRound(GameRun run, bool light, bool timeTrial)
 	{
 		run.ToMainMenu();
-		run.Press("GameModeButton");
-		if (BriskGame.Instance.Allegiance != light)
-		{
-			run.Press("AllegianceButton");
-		}
-		if (BriskGame.Instance.TimeTrial != timeTrial)
-		{
-			run.Press("GameModeButton");
-		}
-		run.Press("PlayButton", 200);
-		Assert.IsType<SMGameState>(GameRun.State);
+		run.Play(light, timeTrial);
 		run.Press("Button0");
 		Assert.True(BriskGame.Instance.GameStarted && !BriskGame.Instance.isPaused);
 	}
