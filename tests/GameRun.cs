@@ -26,11 +26,24 @@ public sealed class GameRun : IDisposable
 			File.WriteAllText(Path.Combine(Persistent, "System/system.bytes"), File.ReadAllText(Path.Combine(Root, "Resources/System/system.bytes")).Replace("127.0.0.1:18080", "127.0.0.1:" + port));
 			server = StandInServer.Start(port, Path.Combine(Root, "stubs/Server/Site"));
 		}
+		Boot();
+	}
+
+	void Boot()
+	{
 		EngineHost.Reset();
 		TestSetup.ResetGame();
 		EngineHost.SetPaths(Root, Persistent);
 		Program.RegisterScenes();
 		EngineHost.LoadScene(BootScene.Name);
+	}
+
+	// Quits as the example's `quit` does, then starts again on the same persistent folder into the main menu.
+	public void Restart()
+	{
+		EngineHost.Quit();
+		Boot();
+		ToMainMenu();
 	}
 
 	// About 11 s of boot and splash screens, then INIT and the menu's fade-in and fade-out.

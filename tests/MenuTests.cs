@@ -17,18 +17,6 @@ public class MenuTests
 		EngineHost.RunFrames(10);
 	}
 
-	// Quits as the example's `quit` does, then starts again on the same persistent folder.
-	static void Restart(GameRun run)
-	{
-		EngineHost.Quit();
-		EngineHost.Reset();
-		TestSetup.ResetGame();
-		EngineHost.SetPaths(run.Root, run.Persistent);
-		Program.RegisterScenes();
-		EngineHost.LoadScene(BootScene.Name);
-		run.ToMainMenu();
-	}
-
 	static string Names(List<GameObject> objects)
 	{
 		string names = string.Empty;
@@ -109,7 +97,7 @@ public class MenuTests
 			Assert.True(BriskGame.Instance.TimeTrial);
 			Assert.Equal(BriskGame.Instance.Allegiance ? SaberColor.menuBlue : SaberColor.menuRed, GameObject.FindWithTag("MenuPiece").GetComponent<PackedSprite>().color);
 
-			Restart(run);
+			run.Restart();
 			Assert.Equal(!side, BriskGame.Instance.Allegiance);
 			Assert.True(BriskGame.Instance.TimeTrial);
 
@@ -169,7 +157,7 @@ public class MenuTests
 			Assert.Equal(1, InterfaceManager.Instance.pauseSFXButton.StateNum);
 			Assert.Equal(1, InterfaceManager.Instance.pauseMusicButton.StateNum);
 
-			Restart(run);
+			run.Restart();
 			Assert.False(AudioManager.IsSFXEnabled);
 			Assert.False(AudioManager.IsMusicEnabled);
 			Assert.Equal(1, MenuSystem.Instance.mainPanel.sfxToggleButton.StateNum);
