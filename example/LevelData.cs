@@ -24,8 +24,8 @@ public static class LevelData
 		WriteMode("SurvivalDark", true, 0.0f, "WaveDark01");
 		WriteMode("TimeModeDark", true, 61.0f, "WaveDark01");
 
-		// Each wave: three enemies, then one target of the player's own side (a friendly); the dark side's
-		// wave ends with a boss.
+		// Each wave: three enemies, then one target of the player's own side (a friendly), then a row of four
+		// enemies that one swipe can cut; the dark side's wave ends with a boss.
 		WriteWave("WaveLight01", new string[] { "battle_droid", "dark_drone" }, "jarjar", null);
 		WriteWave("WaveDark01", new string[] { "jarjar", "light_drone" }, "battle_droid", "light_boss");
 
@@ -74,10 +74,10 @@ public static class LevelData
 		WaveEditorData wave = new WaveEditorData();
 		wave.WaveName = name;
 		wave.Difficulty = 1;
-		wave.SubWaves = new SubWaveEditorData[] { SubWave(3, enemies, 0.0f, 1.0f), SubWave(1, new string[] { friendly }, 0.5f, 5.0f) };
+		wave.SubWaves = new SubWaveEditorData[] { SubWave(3, enemies, 0.0f, 1.0f), SubWave(1, new string[] { friendly }, 0.5f, 5.0f), Row(enemies) };
 		if (boss != null)
 		{
-			wave.SubWaves = new SubWaveEditorData[] { wave.SubWaves[0], wave.SubWaves[1], SubWave(1, new string[] { boss }, 0.5f, 1.0f) };
+			wave.SubWaves = new SubWaveEditorData[] { wave.SubWaves[0], wave.SubWaves[1], wave.SubWaves[2], SubWave(1, new string[] { boss }, 0.5f, 1.0f) };
 		}
 		wave.Save();
 	}
@@ -109,6 +109,17 @@ public static class LevelData
 		subWave.subWaveStartDelay = startDelay;
 		subWave.subWaveSequenceType = SubWaveEditorData.SubWaveTargetSequenceType.eAfterPrev;
 		return subWave;
+	}
+
+	// Four enemies launched together at one speed, straight up: they rise level with each other, so a level
+	// swipe through them cuts all four (a combo with its caption).
+	static SubWaveEditorData Row(string[] enemies)
+	{
+		SubWaveEditorData row = SubWave(4, enemies, 0.5f, 1.0f);
+		row.sharedMinVelocityMagnitude = row.sharedMaxVelocityMagnitude = 550.0f;
+		row.sharedMinDOF = row.sharedMaxDOF = 0.0f;
+		row.minInterval = row.maxInterval = 0.0f;
+		return row;
 	}
 
 	static void WriteTarget(string name, string prefab, bool isDark, int score, bool fillGauge, TargetEditorData.TrajectoryType trajectory, bool isBoss = false, int hitPoints = 1)

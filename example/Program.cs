@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Usage = "commands: frames N | click X Y | swipe X1 Y1 X2 Y2 | press NAME | type NAME TEXT | popup TITLE TEXT | key Escape | suspend | resume | screen | quit";
+	const string Usage = "commands: frames N | click X Y | swipe X1 Y1 X2 Y2 | press NAME [N] | scroll NAME INDEX | type NAME TEXT | popup TITLE TEXT | key Escape | suspend | resume | screen | quit";
 
 	public static int Main(string[] args)
 	{
@@ -37,6 +37,16 @@ public static class Program
 			{
 				noServer = true;
 			}
+			else if (args[i] == "--no-menu")
+			{
+				// The build with no menu: INIT goes straight into a round.
+				UIPreferences.IsMenuEnabled = false;
+			}
+			else if (args[i] == "--client")
+			{
+				// The client build of a two-player match (with --no-menu): a round the player can't quit.
+				UIPreferences.IsMenuForClient = true;
+			}
 			else if (args[i] == "--memory" && i + 1 < args.Length)
 			{
 				// The device's memory in MB, as SystemInfo.systemMemorySize reports it (default: this machine's).
@@ -44,7 +54,7 @@ public static class Program
 			}
 			else
 			{
-				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.saber-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ") | --write-level-data (writes Resources/Data/ with the game's Save() methods, then exits) | --no-server (the game server stand-in is not started) | --memory MB (the device memory the game is told, default: this machine's)");
+				Console.WriteLine("options: --data PATH (default: the repository) | --persistent PATH (default: ~/.saber-example) | --scene NAME (a developer scene instead of the game: " + string.Join(", ", DevScenes.Names) + ") | --write-level-data (writes Resources/Data/ with the game's Save() methods, then exits) | --no-server (the game server stand-in is not started) | --no-menu (the build with no menu) | --client (the client build; with --no-menu) | --memory MB (the device memory the game is told, default: this machine's)");
 				return 2;
 			}
 		}

@@ -27,6 +27,11 @@ public class OpenFeintAndroid : OpenFeintDelegate
 		this.SetCalledInit(true);
 	}
 
+	public override void ToggleGameFeed()
+	{
+		cls_OpenFeint.CallStatic("ToggleGameFeed");
+	}
+
 	public override void Logout()
 	{
 		cls_OpenFeint.CallStatic("Logout");

@@ -44,7 +44,7 @@ public class DataTests : IDisposable
 
 		WaveEditorData wave = new WaveEditorData();
 		Assert.True(wave.Load("WaveDark01"));
-		Assert.Equal(3, wave.SubWaves.Length);
+		Assert.Equal(4, wave.SubWaves.Length);
 		Assert.Equal("SpawnRight", wave.SubWaves[0].spawnPointDatas[2].name);
 		Assert.Equal(600.0f, wave.SubWaves[0].spawnPointDatas[2].maxVelocityMagnitude);
 		Assert.Equal(new string[] { "jarjar", "light_drone" }, wave.SubWaves[0].targetTypes);

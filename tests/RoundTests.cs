@@ -55,16 +55,19 @@ public class RoundTests
 	internal static void Cut(Target target)
 	{
 		Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
-		float x = p.x;
-		float y = Screen.height - p.y;
-		EngineHost.Touch(x - 120f, y, TouchPhase.Began);
+		Swipe(p.x - 120f, p.x + 120f, Screen.height - p.y);
+	}
+
+	static void Swipe(float x1, float x2, float y)
+	{
+		EngineHost.Touch(x1, y, TouchPhase.Began);
 		EngineHost.RunFrames(1);
 		for (int i = 1; i <= 4; i++)
 		{
-			EngineHost.Touch(x - 120f + 60f * i, y, TouchPhase.Moved);
+			EngineHost.Touch(x1 + (x2 - x1) * i / 4f, y, TouchPhase.Moved);
 			EngineHost.RunFrames(1);
 		}
-		EngineHost.Touch(x + 120f, y, TouchPhase.Ended);
+		EngineHost.Touch(x2, y, TouchPhase.Ended);
 		// The cut ends 0.075 s after the blade met the target; its event goes out in the next frame.
 		EngineHost.RunFrames(5);
 	}
@@ -235,6 +238,39 @@ public class RoundTests
 		}
 	}
 
+	// J7's caption: each shipped wave's row of four enemies rises level, one level swipe through it makes a combo
+	// of four, and that shows its caption (with a light hilt: the dark one mostly speaks instead).
+	[Fact]
+	public void J7_OneSwipeThroughTheRowOfFourShowsTheCombosCaption()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartRound(run, true, true);
+			List<Target> row = new List<Target>();
+			for (int i = 0; i < 1800 && row.Count < 4; i++)
+			{
+				EngineHost.RunFrames(1);
+				row = GameFactory.Instance.activeTargets.FindAll(t => InFlight(t) && !t.IsFriendly() && t.transform.position.y > -1f);
+			}
+			Assert.Equal(4, row.Count);
+			float left = Camera.main.WorldToScreenPoint(row[0].transform.position).x;
+			float right = left;
+			foreach (Target target in row)
+			{
+				Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
+				Assert.Equal(row[0].transform.position.y, target.transform.position.y);
+				left = System.Math.Min(left, p.x);
+				right = System.Math.Max(right, p.x);
+			}
+			Swipe(left - 120f, right + 120f, Screen.height - Camera.main.WorldToScreenPoint(row[0].transform.position).y);
+			EngineHost.RunFrames(10);
+
+			Assert.True(row.TrueForAll(t => t.IsDead()));
+			ComboText text = (ComboText)Object.FindObjectOfType(typeof(ComboText));
+			Assert.True(text.comboText.gameObject.active);
+		}
+	}
+
 	[Fact]
 	public void J8_AFullGaugeShowsItsButtonAndPressingItSlowsTimeWhileTheGaugeDrains()
 	{
@@ -302,7 +338,7 @@ public class RoundTests
 	}
 
 	// A wave's second sub-wave (the friendly, eAfterPrev) waits until every target of the first has gone, a
-	// friendly that leaves costs nothing, and the mode then starts its wave again.
+	// friendly that leaves costs nothing, and after the row of four the mode starts its wave again.
 	[Fact]
 	public void SubWavesFollowEachOtherAndTheWaveSequenceLoops()
 	{
@@ -322,15 +358,19 @@ public class RoundTests
 			{
 				EngineHost.RunFrames(1);
 			}
-			Assert.Equal(new List<Target> { friendly }, GameFactory.Instance.activeTargets);
+			Assert.Equal(new List<Target> { friendly }, GameFactory.Instance.activeTargets.FindAll(InFlight));
 			int health = BriskGame.Instance.currentHealth;
-			// Gone, it goes back to the pool and waits in the next wave.
+			// Gone, it goes back to the pool; the row follows, then all eight targets of the next wave wait.
 			while (friendly.targetState != Target.TargetStates.ePreLaunch)
 			{
 				EngineHost.RunFrames(1);
 			}
 			Assert.Equal(health, BriskGame.Instance.currentHealth);
-			Assert.Equal(4, GameFactory.Instance.activeTargets.Count);
+			for (int i = 0; i < 300 && GameFactory.Instance.activeTargets.Count != 8; i++)
+			{
+				EngineHost.RunFrames(1);
+			}
+			Assert.Equal(8, GameFactory.Instance.activeTargets.Count);
 		}
 	}
 
