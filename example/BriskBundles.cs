@@ -1,4 +1,4 @@
-// The asset bundles the game loads (data.md §9), as blank placeholder objects. A bundle file's UTF-8 text
+// The asset bundles the game loads (AssetManager, by the names in BundlesList), as blank placeholder objects. A bundle file's UTF-8 text
 // names the bundle; WriteFiles writes the shipped files and the BundlesList that orders them.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// The round's placeholders (jobs.md J6-J10): the target models the Targets bundles hold, the friendly
+// The round's placeholders: the target models the Targets bundles hold, the friendly
 // glow, the combo texts and gauge orbs of ComboTexts, and the particle effects the code asks for by name.
 // Blank art: named objects with a size, nothing to draw.
 using System.Collections.Generic;
@@ -161,7 +161,7 @@ public static class BriskRound
 		return orb;
 	}
 
-	// The ParticleEffectFactoryInterface's prefabs: the names the code asks for (jobs.md §2.3).
+	// The ParticleEffectFactoryInterface's prefabs: the names the code passes to InstantiatePfx.
 	public static GameObject[] Effects()
 	{
 		List<GameObject> effects = new List<GameObject>();

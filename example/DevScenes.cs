@@ -1,4 +1,4 @@
-// The developer scenes (J28), each a main camera and one test script; the start option --scene NAME loads one
+// The developer scenes, each a main camera and one test script; the start option --scene NAME loads one
 // instead of the boot scene. Their IMGUI buttons are pressed with `click X Y` at the places `screen` prints.
 using System.Text;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// J27, the editor's part: writes the shipped level data into &lt;Application.dataPath&gt;/Resources/Data/
+/// The level editor's part: writes the shipped level data into &lt;Application.dataPath&gt;/Resources/Data/
 /// with the game's own Save() methods (start option --write-level-data). The scene must hold what
 /// the files name: the SpawnPointManager mode names SurvivalLight, TimeModeLight, SurvivalDark,
 /// TimeModeDark and the spawn points SpawnLeft, SpawnCenter, SpawnRight; the props table in

@@ -4,33 +4,28 @@ using UnityEngine;
 
 public static class Interpolate
 {
-	// slices points on each span, from its node towards the next; the curve ends on the last node,
-	// or back on the first one when it loops.
+	// slices points on each span, from its node towards the next; the curve ends on the last node (every caller
+	// passes loop false, so an open curve is all this draws).
 	public static IEnumerable<Vector3> NewCatmullRom(Vector3[] nodes, int slices, bool loop)
 	{
 		int count = nodes.Length;
-		int spans = loop ? count : count - 1;
-		for (int i = 0; i < spans; i++)
+		for (int i = 0; i < count - 1; i++)
 		{
-			Vector3 p0 = nodes[Neighbour(i - 1, count, loop)];
+			Vector3 p0 = nodes[Neighbour(i - 1, count)];
 			Vector3 p1 = nodes[i];
-			Vector3 p2 = nodes[Neighbour(i + 1, count, loop)];
-			Vector3 p3 = nodes[Neighbour(i + 2, count, loop)];
+			Vector3 p2 = nodes[Neighbour(i + 1, count)];
+			Vector3 p3 = nodes[Neighbour(i + 2, count)];
 			for (int s = 0; s < slices; s++)
 			{
 				yield return CatmullRom(p0, p1, p2, p3, (float)s / slices);
 			}
 		}
-		yield return nodes[loop ? 0 : count - 1];
+		yield return nodes[count - 1];
 	}
 
-	// Wrapped round when the curve loops; held at the end nodes when it doesn't.
-	static int Neighbour(int i, int count, bool loop)
+	// Held at the end nodes.
+	static int Neighbour(int i, int count)
 	{
-		if (loop)
-		{
-			return (i + count) % count;
-		}
 		return Mathf.Clamp(i, 0, count - 1);
 	}
 

@@ -1,26 +1,13 @@
-// Stand-in for UnityEngine.Animation: clips by name with their length and speed; nothing moves.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.Animation: the host adds no clips, so none is found and nothing moves.
 namespace UnityEngine
 {
 	public class Animation : Behaviour
 	{
-		List<AnimationState> mStates = new List<AnimationState>();
 		Bounds mLocalBounds;
 
 		public AnimationState this[string name]
 		{
-			get
-			{
-				for (int i = 0; i < mStates.Count; i++)
-				{
-					if (mStates[i].name == name)
-					{
-						return mStates[i];
-					}
-				}
-				return null;
-			}
+			get { return null; }
 		}
 
 		public Bounds localBounds
@@ -29,23 +16,14 @@ namespace UnityEngine
 			set { mLocalBounds = value; }
 		}
 
-		// For the host: a named clip of the given length in seconds.
-		public void AddClip(string name, float length)
-		{
-			mStates.Add(new AnimationState(name, length));
-		}
-
 		public int GetClipCount()
 		{
-			return mStates.Count;
+			return 0;
 		}
 
 		public void CrossFade(string animation, float fadeLength)
 		{
-			if (this[animation] == null)
-			{
-				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
-			}
+			Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
 		}
 
 		// Nothing plays, so there is nothing to rewind or stop.

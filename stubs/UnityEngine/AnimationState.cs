@@ -1,27 +1,14 @@
-// Stand-in for UnityEngine.AnimationState: a named clip with its length and speed.
+// Stand-in for UnityEngine.AnimationState: a clip's length and speed (the type the game's code names; the
+// Animation stand-in holds no clips, so none is made).
 namespace UnityEngine
 {
-	// Serializable so that Instantiate gives each copy of an Animation its own states.
-	[System.Serializable]
 	public class AnimationState
 	{
-		string mName;
 		float mLength;
 		float mSpeed = 1f;
 
 		AnimationState()
 		{
-		}
-
-		internal AnimationState(string name, float length)
-		{
-			mName = name;
-			mLength = length;
-		}
-
-		internal string name
-		{
-			get { return mName; }
 		}
 
 		public float length

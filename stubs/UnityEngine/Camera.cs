@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: projection maths only (orthographic or perspective), nothing is drawn.
+// Stand-in for UnityEngine.Camera: orthographic projection maths only (every camera that projects is orthographic), nothing is drawn.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -7,9 +7,8 @@ namespace UnityEngine
 		Color mBackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		bool mOrthographic;
 		float mOrthographicSize = 5f;
-		float mFieldOfView = 60f;
-		float mNearClipPlane = 0.3f;
-		float mFarClipPlane = 1000f;
+		const float NearClipPlane = 0.3f;
+		const float FarClipPlane = 1000f;
 
 		// The first enabled camera tagged MainCamera.
 		public static Camera main
@@ -58,24 +57,6 @@ namespace UnityEngine
 			set { mOrthographicSize = value; }
 		}
 
-		public float fieldOfView
-		{
-			get { return mFieldOfView; }
-			set { mFieldOfView = value; }
-		}
-
-		public float nearClipPlane
-		{
-			get { return mNearClipPlane; }
-			set { mNearClipPlane = value; }
-		}
-
-		public float farClipPlane
-		{
-			get { return mFarClipPlane; }
-			set { mFarClipPlane = value; }
-		}
-
 		public float pixelWidth
 		{
 			get { return Screen.width; }
@@ -105,12 +86,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (mOrthographic)
-				{
-					float w = mOrthographicSize * aspect;
-					return Matrix4x4.Ortho(-w, w, -mOrthographicSize, mOrthographicSize, mNearClipPlane, mFarClipPlane);
-				}
-				return Matrix4x4.Perspective(mFieldOfView, aspect, mNearClipPlane, mFarClipPlane);
+				float w = mOrthographicSize * aspect;
+				return Matrix4x4.Ortho(-w, w, -mOrthographicSize, mOrthographicSize, NearClipPlane, FarClipPlane);
 			}
 		}
 
@@ -127,10 +104,6 @@ namespace UnityEngine
 			float nx = position.x / pixelWidth * 2f - 1f;
 			float ny = position.y / pixelHeight * 2f - 1f;
 			float h = mOrthographicSize;
-			if (!mOrthographic)
-			{
-				h = position.z * (float)System.Math.Tan(mFieldOfView * Mathf.Deg2Rad * 0.5f);
-			}
 			Vector3 v = new Vector3(nx * h * aspect, ny * h, -position.z);
 			return worldToCameraMatrix.inverse.MultiplyPoint3x4(v);
 		}

@@ -31,16 +31,6 @@ namespace UnityEngine
 			return button == 0 && sTouching;
 		}
 
-		public static bool GetMouseButtonDown(int button)
-		{
-			return button == 0 && sTouching && sTouch.mPhase == TouchPhase.Began;
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return button == 0 && sTouching && sTouch.mPhase == TouchPhase.Ended;
-		}
-
 		public static int touchCount
 		{
 			get { return sTouching ? 1 : 0; }
@@ -62,7 +52,6 @@ namespace UnityEngine
 				return;
 			}
 			Vector2 p = new Vector2(x, Screen.height - y);
-			sTouch.mDeltaPosition = phase == TouchPhase.Began ? Vector2.zero : new Vector2(p.x - sLastPosition.x, p.y - sLastPosition.y);
 			sTouch.mPosition = p;
 			sTouch.mPhase = phase;
 			sLastPosition = p;

@@ -4,22 +4,11 @@ namespace UnityEngine
 	public struct Touch
 	{
 		internal Vector2 mPosition;
-		internal Vector2 mDeltaPosition;
 		internal TouchPhase mPhase;
-
-		public int fingerId
-		{
-			get { return 0; }
-		}
 
 		public Vector2 position
 		{
 			get { return mPosition; }
-		}
-
-		public Vector2 deltaPosition
-		{
-			get { return mDeltaPosition; }
 		}
 
 		public TouchPhase phase
