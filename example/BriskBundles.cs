@@ -1,5 +1,6 @@
-// The asset bundles the game loads (AssetManager, by the names in BundlesList), as blank placeholder objects. A bundle file's UTF-8 text
-// names the bundle; WriteFiles writes the shipped files and the BundlesList that orders them.
+// The asset bundles the game loads (AssetManager, by the names in BundlesList), as blank placeholder objects.
+// A bundle file's UTF-8 text names the bundle; WriteFiles writes the shipped files and the BundlesList that
+// orders them.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// The game scene "Brisk", which the splash loads: the cameras, the start of the state machine, the managers the code
-// finds by tag or type, the background, the saber and the spawn points, with blank placeholder art.
+// The game scene "Brisk", which the splash loads: the cameras, the start of the state machine, the managers
+// the code finds by tag or type, the background, the saber and the spawn points, with blank placeholder art.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Camera: orthographic projection maths only (every camera that projects is orthographic), nothing is drawn.
+// Stand-in for UnityEngine.Camera: orthographic projection maths only (every camera that projects is
+// orthographic), nothing is drawn.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
