@@ -6,10 +6,10 @@ public class AudioCallback : MonoBehaviour
 {
   AudioSource source;
 
-  // Default to a callback with no loops
+  // Default to a single loop with no delay
   public static void Schedule (AudioSource source)
   {
-    AudioCallback.Schedule(source, 0, 0);
+    AudioCallback.Schedule(source, 0);
   }
 
   // Default to a single loop

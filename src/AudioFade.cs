@@ -42,8 +42,9 @@ public class AudioFade : MonoBehaviour
       return;
     }
 
-    // Fading out a silent source would leave a component that stops nothing, so it is skipped.
-    if (state == FadeState.eFadeOut && !audio.isPlaying)
+    // Fading out a silent source would leave a component that stops nothing, so it is skipped
+    // unless new music is to fade in after it.
+    if (state == FadeState.eFadeOut && !audio.isPlaying && fadeToMusic == null)
     {
       return;
     }

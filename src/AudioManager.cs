@@ -127,7 +127,15 @@ public class AudioManager : MonoBehaviour
     string soundName = clipMap[source.clip.name];
 
     sourceTable[soundName]--;
-    Destroy(source);
+    // A source PlayAt made has an object of its own, which goes with it.
+    if (source.gameObject.GetComponent<AudioManager>() == null)
+    {
+      Destroy(source.gameObject);
+    }
+    else
+    {
+      Destroy(source);
+    }
   }
 
   public static bool IsEnabled
@@ -154,7 +162,13 @@ public class AudioManager : MonoBehaviour
 
   void Awake()
   {
-    // The last AudioManager to wake becomes the instance, and it survives scene loads.
+    // The first AudioManager to wake stays the instance and survives scene loads; one that a later
+    // scene brings goes.
+    if (sInstance != null && sInstance != this)
+    {
+      Destroy(this.gameObject);
+      return;
+    }
     sInstance = this;
     GameObject.DontDestroyOnLoad(this.gameObject);
 
@@ -238,7 +252,7 @@ public class AudioManager : MonoBehaviour
 
   public static bool IsSFXEnabled
   {
-    get { return sInstance.bSFXEnabled; }
+    get { return sInstance != null ? sInstance.bSFXEnabled : false; }
   }
 
   public void EnableSFX(bool bEnable)
@@ -369,10 +383,9 @@ public class AudioManager : MonoBehaviour
     // fade back in.
     else if (musicSource.isPlaying)
     {
-      // Already fading in the wanted clip, so the fade is not restarted.
+      // Already playing or fading in the wanted clip, so it is not restarted.
       if (musicSource.clip == musicToFadeIn.clip &&
-          IsFadeActive() &&
-          ActiveFade.IsFadingIn())
+          (!IsFadeActive() || ActiveFade.IsFadingIn()))
       {
         return;
       }
@@ -391,7 +404,7 @@ public class AudioManager : MonoBehaviour
 
   public static bool IsMusicEnabled
   {
-    get { return sInstance.bMusicEnabled; }
+    get { return sInstance != null ? sInstance.bMusicEnabled : false; }
   }
 
   public void EnableMusic(bool bEnable)
@@ -579,9 +592,9 @@ public class AudioManager : MonoBehaviour
     {
       if (playable.audioDelay > 0)
       {
-        // Play(ulong) takes the delay in samples at the clip's rate, e.g. 44100 Hz and 0.5 s give
-        // 22050.
-        audioSource.Play((ulong)(audioSource.clip.frequency * playable.audioDelay));
+        // Play(ulong) takes the delay in samples at 44100 Hz whatever the clip's rate, e.g. 0.5 s
+        // gives 22050.
+        audioSource.Play((ulong)(44100 * playable.audioDelay));
       }
       else
       {
@@ -593,14 +606,14 @@ public class AudioManager : MonoBehaviour
     }
     else if (playable.audioDelay > 0)
     {
-      audioSource.Play((ulong)(audioSource.clip.frequency * playable.audioDelay));
+      audioSource.Play((ulong)(44100 * playable.audioDelay));
     }
 
 
     return audioSource;
   }
 
-  private AudioSource PlayClip (string name, float volume, float pitch, float delay, bool managed)
+  private AudioSource PlayClip (string name, float volume, float pitch, float delay, bool managed, GameObject host = null)
   {
     if (!bEnabled || !bSFXEnabled)
     {
@@ -635,7 +648,7 @@ public class AudioManager : MonoBehaviour
 
 
     // Add the audio source
-    AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+    AudioSource audioSource = (host != null ? host : gameObject).AddComponent<AudioSource>();
     audioSource.playOnAwake = sound.playOnAwake;
     audioSource.clip = clip;
 
@@ -661,7 +674,7 @@ public class AudioManager : MonoBehaviour
     {
       if (delay > 0)
       {
-        audioSource.Play((ulong)(audioSource.clip.frequency * delay));
+        audioSource.Play((ulong)(44100 * delay));
       }
       else
       {
@@ -674,7 +687,7 @@ public class AudioManager : MonoBehaviour
     }
     else if (delay >= 0)
     {
-      audioSource.Play((ulong)(audioSource.clip.frequency * delay));
+      audioSource.Play((ulong)(44100 * delay));
     }
 
     return audioSource;
@@ -682,10 +695,15 @@ public class AudioManager : MonoBehaviour
 
   public AudioSource PlayAt (string name, Vector3 point)
   {
-    AudioSource source = Play(name);
-    if (source != null)
+    // The source goes on its own object at the point, so the manager's object and its other
+    // sources stay put; as a child it survives scene loads with the manager.
+    GameObject holder = new GameObject(name);
+    holder.transform.parent = transform;
+    holder.transform.position = point;
+    AudioSource source = PlayClip(name, -1, -1, 0, true, holder);
+    if (source == null)
     {
-      source.transform.position = point;
+      Destroy(holder);
     }
     return source;
   }
