@@ -131,11 +131,10 @@ public class EnterCodePanel : BaseLvlPanel
                         unlockManager.RefreshDates();
                         unlockManager.SaveUserUnlockProperties();
     
-                        // Update the item in the scroll list
+                        // Update the item in the scroll list; an item without an icon is not in it.
                         RefreshPanel();
-                        // The unlock array index is used as the scroll list index, which only
-                        // lines up while no items were removed from the list.
-                        StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(unlockDataArrayIndex).gameObject.GetComponent<StoreItemContainer>();
+                        IUIListObject item = storeItemList.GetItem(ListIndex(unlockDataArrayIndex));
+                        StoreItemContainer sc = item == null ? null : (StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>();
                         if(sc != null)
                         {
                             currentItem = unlockDataArrayIndex;
@@ -404,7 +403,7 @@ public class EnterCodePanel : BaseLvlPanel
             TargetUnlockManager.TargetUnlockData[] tuData = 
                 TargetUnlockManager.Instance.GetTargetUnlockArray();
             
-            int curSBIndex = UpdateBootleDisplays();
+            int curSBIndex = ListIndex(UpdateBootleDisplays());
             
             // Scroll to the idx
             if(curSBIndex <= 0 || curSBIndex >= storeItemList.Count)
@@ -423,7 +422,7 @@ public class EnterCodePanel : BaseLvlPanel
             // Update the status of the items
             for( int i = 0; i < storeItemCount; i++)
             {
-                TargetUnlockManager.TargetUnlockData tuDataPtr = tuData[i];
+                TargetUnlockManager.TargetUnlockData tuDataPtr = tuData[ArrayIndex(i)];
                 ItemStatus status = ItemStatus.locked;
                 if(tuDataPtr.unlockInitialType == (int)MsgNames.UnlockInitalType.UNLOCK_EE)
                 {
@@ -572,7 +571,7 @@ public class EnterCodePanel : BaseLvlPanel
             }
         }
         
-        int curSBIndex = UpdateBootleDisplays();
+        int curSBIndex = ListIndex(UpdateBootleDisplays());
         
         int scrollListcount = storeItemList.Count;
         
@@ -616,12 +615,10 @@ public class EnterCodePanel : BaseLvlPanel
         // When the selected item differs from the community item, the bar shows that item's own
         // progress, while the main bottle keeps the community value, or reads full when no
         // community item remains.
-        if(currentItemSelected != bottleIndex && currentItemSelected != -1)
+        int selectedIndex = ArrayIndex(currentItemSelected);
+        if(selectedIndex != bottleIndex && selectedIndex != -1)
         {
-            // currentItemSelected indexes the unlock array directly, so it must stay within the
-            // array length; after items are dropped from the list, list positions and array
-            // positions can differ.
-            selectedPercentage = tuData[currentItemSelected].unlockProgress;
+            selectedPercentage = tuData[selectedIndex].unlockProgress;
             if(bottleIndex == -1)
             {
                 currentPercentage = 1.0f;
@@ -665,6 +662,35 @@ public class EnterCodePanel : BaseLvlPanel
             return;
         }
         ScrollToSelectedItem();
+    }
+    
+    /// <summary>
+    /// The unlock array index of the list item at inListIndex, or -1. Items without an icon are
+    /// dropped from the list, so list and array positions can differ.
+    /// </summary>
+    int ArrayIndex(int inListIndex)
+    {
+        IUIListObject item = storeItemList.GetItem(inListIndex);
+        if(item == null)
+        {
+            return -1;
+        }
+        return TargetUnlockManager.Instance.FindUnlockableIndexWithPrefabName(((StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>()).PropName);
+    }
+    
+    /// <summary>
+    /// The list position of unlock array entry inArrayIndex, or -1 when it is not in the list.
+    /// </summary>
+    int ListIndex(int inArrayIndex)
+    {
+        for(int i = 0; inArrayIndex >= 0 && i < storeItemList.Count; i++)
+        {
+            if(ArrayIndex(i) == inArrayIndex)
+            {
+                return i;
+            }
+        }
+        return -1;
     }
     
     /// <summary>

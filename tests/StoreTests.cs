@@ -132,4 +132,38 @@ public class StoreTests
 			Assert.Equal("Go to                                and watch 'Yoda. Maul. The ultimate brawl' for hints to release this character.", popUp.text1.Text);
 		}
 	}
+
+	// A props table row that no store icon matches (one a newer table brings) is dropped from the list: each
+	// item shown keeps its own row's name and progress, and the list opens at the next unlock.
+	[Fact]
+	public void ItemsWithoutAnIconAreDroppedAndTheRestKeepTheirOwnRows()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.ToMainMenu();
+			string props = Path.Combine(run.Persistent, "Properties/Brisk-Saber-Unlock-Properties.tsv");
+			File.WriteAllText(props, File.ReadAllText(props).Replace("Dark_Drone\t", "Tree_Stump\tTree Stump\t0\t0\t1\t2012-01-01\t1\tcharacter\t\t\t0\t\t\t\t\nDark_Drone\t"));
+			run.Restart();
+			EnterCodePanel panel = OpenGearPanel(run);
+
+			TargetUnlockManager.TargetUnlockData[] rows = TargetUnlockManager.Instance.GetTargetUnlockArray();
+			Assert.Equal("Tree_Stump", rows[1].prefabName);
+			Assert.Equal(rows.Length - 1, panel.storeItemList.Count);
+			for (int i = 0; i < panel.storeItemList.Count; i++)
+			{
+				TargetUnlockManager.TargetUnlockData row = rows[i < 1 ? i : i + 1];
+				Assert.Equal(row.prefabName + " " + row.targetName, Item(panel, i).PropName + " " + Item(panel, i).CharName);
+			}
+			Assert.Equal("Green_Hilt", Item(panel, panel.CurrentItemSelected).PropName);
+
+			// Away to an unlocked item and back: the bar shows the server's count for the next unlock again.
+			Assert.True(UIHostInput.Scroll("storeItemList", 3));
+			EngineHost.RunFrames(1);
+			Assert.Equal("100%", panel.percentText.Text);
+			Assert.True(UIHostInput.Scroll("storeItemList", panel.storeItemList.Count - 2));
+			EngineHost.RunFrames(1);
+			Assert.Equal("Green Hilt", panel.modText.Text);
+			Assert.Equal("0%", panel.percentText.Text);
+		}
+	}
 }
