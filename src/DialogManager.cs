@@ -15,8 +15,19 @@ public class DialogManager
 		if(deviceDialogDelegate != null)
 			return;
 			
-		// Always chooses the Android delegate; the other delegates are never selected here.
-		deviceDialogDelegate = new DialogAndroid();
+		// Off the devices the base delegate only logs the dialog.
+		if(Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			deviceDialogDelegate = new DialogIOS();
+		}
+		else if(Application.platform == RuntimePlatform.Android)
+		{
+			deviceDialogDelegate = new DialogAndroid();
+		}
+		else
+		{
+			deviceDialogDelegate = new DialogDelegate();
+		}
 	}
 	
 	public void BringUpDeviceDialog(string title, string message, string buttonTxt)

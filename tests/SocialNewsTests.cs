@@ -142,7 +142,9 @@ public class SocialNewsTests
 				Assert.Contains("UAirshipManager: SetupUAirship production=True, no device registered", EngineHost.log);
 				Assert.Contains("TapjoyManager: FireAction TAPJOY_ACTION_ID_DAY_1", EngineHost.log);
 				Assert.Equal(1, PlayerPrefs.GetInt("ActionState"));
-				Assert.Single(EngineHost.log, l => l.StartsWith("CallStatic com.unity.dialog.AndroidDialog.Dialog(null, Memory Warning"));
+				// Off Android the dialog is logged, with no Java class looked up.
+				Assert.Single(EngineHost.log, l => l == "Memory Warning : You may not have enough memory to play Brisksaber.");
+				Assert.DoesNotContain(EngineHost.log, l => l.Contains("com.unity.dialog.AndroidDialog"));
 				// The local notification list is read and parsed (nothing is scheduled from it).
 				Assert.True(AppSettings.Instance().LocalPushedEnabled());
 				Assert.DoesNotContain(EngineHost.log, l => l.StartsWith("PushNotifications") || l.StartsWith("MJson"));
