@@ -146,12 +146,11 @@ public class GenericPanel : BaseLvlPanel
             button0.Text = inButtonText0;
         }
 
-        // An empty second caption parks button0 at x = 100. If both captions are empty, this
-        // cancels the centring done above.
+        // An empty second caption pushes button1 back to z = -40 and centres button0 at x = 0.
         if (string.IsNullOrEmpty(inButtonText1))
         {
             button1.transform.localPosition = new Vector3(button1Pos.x, button1Pos.y, -farDepthTweak);
-            button0.transform.localPosition = new Vector3(HACK_PUSH_BUTTON_OFF_SCREEN, button0Pos.y, button0Pos.z);
+            button0.transform.localPosition = new Vector3(0.0f, button0.transform.localPosition.y, button0.transform.localPosition.z);
             button1.Text = string.Empty;
         }
         else

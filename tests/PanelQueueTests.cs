@@ -121,4 +121,24 @@ public class PanelQueueTests
 			Assert.True(BriskGame.Instance.GameStarted);
 		}
 	}
+
+	// A pop-up whose one caption is the first: button0 takes the middle, as button1 does for the second
+	// alone, and closes it.
+	[Fact]
+	public void APopUpWithOnlyTheFirstCaptionShowsThatButton()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.ToMainMenu();
+			StateMachine.MainInstance().AddGenericPanel("Only", "Ok", string.Empty, "text", true);
+			EngineHost.RunFrames(30);
+			GenericPanel panel = GenericSystem.Instance.genericPanel;
+			Assert.Equal("ONLY", PopUp());
+			Assert.Equal("Ok", panel.button0.Text);
+			Assert.Equal(0.0f, panel.button0.transform.localPosition.x);
+
+			run.Press("Button0");
+			Assert.Null(PopUp());
+		}
+	}
 }
