@@ -356,9 +356,8 @@ public class GenericSystem : MonoBehaviour // singleton
 	
 	private		void	AboutSelectInput(int buttonID, object data)
 	{
-		// The IDs follow the button text order in BringInAboutSelect: 0 is Legal, 1 is Credits, 2
-		// is Help. ID 3 is never produced by those three buttons, so Help falls to the exit
-		// branch.
+		// 0 is Legal, 1 is Credits; the third caption, Help, sits on button3 (ID 3). ID 2 is the
+		// panel's exit button.
 		if(buttonID == 0)//Legal
 		{
 			MenuSystem.Instance.BringInPanel("AboutPanel");

@@ -135,9 +135,6 @@ public static class GeoLocation
 		return returnVal;
 	}
 	
-	/// <summary>
-	/// This calls the Java GetLongitude, and _GetLongitude below calls GetLatitude.
-	/// </summary>
 	public static float _GetLatitude()
 	{
 		if( cls_Geolocation == null ) { return 0.0f; }
@@ -146,7 +143,7 @@ public static class GeoLocation
 		
 		try
 		{
-			returnVal = cls_Geolocation.CallStatic<float>("GetLongitude");		
+			returnVal = cls_Geolocation.CallStatic<float>("GetLatitude");		
 		}
 		catch
 		{
@@ -163,7 +160,7 @@ public static class GeoLocation
 		
 		try
 		{
-			returnVal = cls_Geolocation.CallStatic<float>("GetLatitude");		
+			returnVal = cls_Geolocation.CallStatic<float>("GetLongitude");		
 		}
 		catch
 		{

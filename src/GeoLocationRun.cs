@@ -68,12 +68,9 @@ public class GeoLocationRun : MonoBehaviour
 					
 					fTotalTime += fTimePass;
 				}
-				
-				// The object is destroyed only on the enabled path. If location is disabled, the
-				// GameObject stays in the scene.
-				Destroy(gameObject);
 			}			
 		}
+		Destroy(gameObject);
 	}
 	
 	/// <summary>

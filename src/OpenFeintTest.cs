@@ -51,6 +51,7 @@ public class OpenFeintTest : MonoBehaviour
 		}
 		
 		// Submit achievement
+		GUI.enabled = openFeint.isUserLoggedIn();
 		if (GUI.Button(new Rect(10, 310, 300, 80), "Submit achievement ("+achievementID+") to OpenFeint"))
 		{
 			openFeint.SubmitAchievement(achievementID);

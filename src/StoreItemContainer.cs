@@ -44,10 +44,8 @@ public class StoreItemContainer : UIListItemContainer
 		if(itemButton!=null)
 		{
 			SetupButtonPressed(this, itemButton, "ItemButton");
+			itemButton.whenToInvokeSecondary = POINTER_INFO.INPUT_EVENT.RELEASE;
 		}
-		
-		// Runs even when itemButton is null, so a container without a button throws here.
-		itemButton.whenToInvokeSecondary = POINTER_INFO.INPUT_EVENT.RELEASE;
 	}
 	
 	private void Update()
