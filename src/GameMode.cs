@@ -96,10 +96,11 @@ public class GameModeEditorData
         }
 
         int Version = Reader.ReadInt();
-        // A version newer than this build supports is logged, but reading still continues.
         if (Version > BriskGameEditorVersioning.CURRENT_VERSION)
         {
             Debug.Log("Wave Mode Editor: file could not be open " + LoadFileName + " because this file version is not supported by the current system.  Do you have latest?");
+            Reader.Close();
+            return false;
         }
 
         Name = Reader.ReadString();
@@ -130,8 +131,8 @@ public class GameModeEditorData
 
             if (!WaveSequences[i].Load(Reader, Version))
             {
-                // When a sequence fails to load, this returns early without closing the reader,
-                // and the earlier fields have already been overwritten.
+                // The earlier fields have already been overwritten.
+                Reader.Close();
                 return false;
             }
         }
@@ -304,11 +305,8 @@ public class GameMode
                                     if (!targetData.NoSpawnInSurvival || BriskGame.Instance.TimeTrial)
                                     {
                                         PossibleTargetNames.Add(targetGroup[targetTypeIndex]);
-                                        // The editor data is returned to the factory only when the
-                                        // target is added. When NoSpawnInSurvival skips it, it is
-                                        // not returned.
-                                        GameFactory.Instance.ReturnObject(targetData, GameFactoryBaseObj.GameFactoryObjIDs.eTargetEditorData, targetData.Name);
                                     }
+                                    GameFactory.Instance.ReturnObject(targetData, GameFactoryBaseObj.GameFactoryObjIDs.eTargetEditorData, targetData.Name);
                                 }
                             }
                         }
@@ -327,8 +325,8 @@ public class GameMode
                                     if (!targetData.NoSpawnInSurvival || BriskGame.Instance.TimeTrial)
                                     {
                                         PossibleTargetNames.Add(subWaveData.targetTypes[targetTypeIndex]);
-                                        GameFactory.Instance.ReturnObject(targetData, GameFactoryBaseObj.GameFactoryObjIDs.eTargetEditorData, targetData.Name);
                                     }
+                                    GameFactory.Instance.ReturnObject(targetData, GameFactoryBaseObj.GameFactoryObjIDs.eTargetEditorData, targetData.Name);
                                 }
                             }
                         }

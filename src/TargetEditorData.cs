@@ -131,10 +131,11 @@ public class TargetEditorData
 		}
 
         int version = theReader.ReadInt();
-        // A newer file is logged but reading still continues, so fields may be misread.
         if (version > BriskGameEditorVersioning.CURRENT_VERSION)
         {
             Debug.Log("Target Editor Data: file could not be open " + LoadFileName + " because this file version is not supported by the current system.  Do you have latest?");
+            theReader.Close();
+            return false;
         }
 
 		Name = theReader.ReadString();
@@ -150,6 +151,11 @@ public class TargetEditorData
         {
             IsDark = theReader.ReadInt() == 1 ? true : false;
             ScorePoints = theReader.ReadInt();
+        }
+        else
+        {
+            IsDark = false;
+            ScorePoints = 0;
         }
 
         if (version >= BriskGameEditorVersioning.TARGET_UPDATE_VERSION_7)

@@ -52,9 +52,10 @@ public class WaveEditorData
         }
     
         int version = reader.ReadInt();
-        // A newer file version is only logged, and the reader goes on with the current layout.
         if (version > BriskGameEditorVersioning.CURRENT_VERSION) {
             Debug.Log("Wave Mode Editor: file could not be open " + LoadFileName + " because this file version is not supported by the current system.  Do you have latest?");
+            reader.Close();
+            return false;
         }
     
         WaveName = reader.ReadString();
@@ -67,8 +68,9 @@ public class WaveEditorData
 		for (int i = 0; i < SubWaveCount; i++) {
 			SubWaves[i] = new SubWaveEditorData();
 			// The version is passed down so each sub-wave can skip or default the fields its file
-			// version lacks. On failure the reader is left unclosed.
+			// version lacks.
 			if (!SubWaves[i].Load(reader, version)) {
+				reader.Close();
 				return false;
 			}
 		}

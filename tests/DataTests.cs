@@ -140,6 +140,24 @@ public class DataTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void WaveAndTargetFilesFromANewerEditorAreRefused()
+	{
+		LevelData.Write();
+		byte[] newer = BitConverter.GetBytes(BriskGameEditorVersioning.CURRENT_VERSION + 1);
+		string[] files = { "Waves/WaveDark01", "Targets/light_drone" };
+		for (int i = 0; i < files.Length; i++)
+		{
+			byte[] bytes = File.ReadAllBytes(mData + "/Resources/Data/" + files[i] + ".bytes");
+			Array.Copy(newer, bytes, 4);
+			Directory.CreateDirectory(Path.GetDirectoryName(mPersistent + "/Data/" + files[i]));
+			File.WriteAllBytes(mPersistent + "/Data/" + files[i] + ".bytes", bytes);
+		}
+
+		Assert.False(new WaveEditorData().Load("WaveDark01"));
+		Assert.False(new TargetEditorData().Load("light_drone"));
+	}
+
 	static byte FirstByte(MBinaryReader reader)
 	{
 		byte value = reader.ReadByte();
