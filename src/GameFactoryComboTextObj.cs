@@ -109,7 +109,7 @@ public class GameFactoryComboTextObj : GameFactoryBaseObj
         }
         
         ComboText comboText = (ComboText)obj;
-        GameObject.Destroy(comboText);
+        GameObject.Destroy(comboText.gameObject);
 
         base.Destroy();
     }

@@ -99,6 +99,7 @@ public class GameFactoryOrbToGauge : GameFactoryBaseObj
                 {
                        obj = GameObject.Instantiate(orbPrefabLight) as GameObject;
                 }
+                ((GameObject)obj).transform.parent = orbParent.transform;
             }
             
            

@@ -39,7 +39,7 @@ public class GameFactoryTargetGlowImgObj : GameFactoryBaseObj
         {
             return;
         }
-        GameObject.Destroy((TargetGlowImg)obj);
+        GameObject.Destroy(((TargetGlowImg)obj).gameObject);
         obj = null;
     }
 }
@@ -62,8 +62,7 @@ public class GameFactoryTargetObj : GameFactoryBaseObj
         Target target  = (Target)obj;
 
         TargetEditorData data = (TargetEditorData)GameFactory.Instance.GetObject(GameFactoryObjIDs.eTargetEditorData, id);
-        // With no editor data the target keeps its bare GameObject and no model. The fallback data
-        // fetched below is not applied or returned.
+        // With no editor data the current game's side picks fallback data.
         if (data == null)
         {
             if (GameMode.CurrentGame != null)
@@ -78,7 +77,10 @@ public class GameFactoryTargetObj : GameFactoryBaseObj
                 }
             }
             
-            return;
+            if (data == null)
+            {
+                return;
+            }
         }
 
         target.ID = id;
@@ -206,7 +208,7 @@ public class GameFactoryTargetObj : GameFactoryBaseObj
         }
         Target target = (Target)obj;
         target.Reset();
-        GameObject.Destroy(target);
+        GameObject.Destroy(target.gameObject);
         obj = null;
     }
     

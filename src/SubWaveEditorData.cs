@@ -65,11 +65,11 @@ public class SubWaveEditorData {
 	
 	/// <summary>
 	/// When shared data is on, the copy folds the shared ranges into every spawn point, so it keeps
-	/// no per-point values. useSharedSpawnPointData itself is not copied and falls back to the
-	/// default, true.
+	/// no per-point values.
 	/// </summary>
 	public SubWaveEditorData Copy() {
 		SubWaveEditorData wave = new SubWaveEditorData();
+		wave.useSharedSpawnPointData = this.useSharedSpawnPointData;
 		wave.moveToIndex = this.moveToIndex;
 		wave.foldOut = this.foldOut;
 		wave.numTargets = this.numTargets;

@@ -18,6 +18,7 @@ public class TargetGroupsManager
 	public void CleanUp() {
 		if (data != null) {
 			GameFactory.Instance.ReturnObject(data, GameFactoryBaseObj.GameFactoryObjIDs.eTargetGroupsEditorData, TargetGroupsEditorData.TargetGroupsFileName);
+			data = null;
 		}
 	}
 	

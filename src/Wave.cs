@@ -170,9 +170,8 @@ public class Wave {
                             if (addShuffle) {
                                 targetShuffle.Add(targetNames[i]);                   
                             }
-                            
-                            GameFactory.Instance.ReturnObject(ted, GameFactoryBaseObj.GameFactoryObjIDs.eTargetEditorData, ted.Name);
                         }
+                        GameFactory.Instance.ReturnObject(ted, GameFactoryBaseObj.GameFactoryObjIDs.eTargetEditorData, ted.Name);
 					}
 				}
 			}			
