@@ -128,13 +128,12 @@ public class StateMachine  {
     /// <c>true</c> if this instance is first run; otherwise, <c>false</c>.
     /// </returns>
     public static bool IsFirstRun() {
-        // The result is 1 when the key exists. That means the value is true only when the marker
-        // key is already present, which is the reverse of what the method name suggests.
+        // The result is 1 while the marker key is absent, as on a fresh install.
         if (mFirstRun == -1) {
             if (PlayerPrefs.HasKey("InstalledPrimaryFiles")) {
-                mFirstRun = 1;
-            } else {
                 mFirstRun = 0;
+            } else {
+                mFirstRun = 1;
             }
         }
 
@@ -757,14 +756,14 @@ public class StateMachine  {
                 mCurrentState.OnExit();
                 // Busy-waits inside this call. A state that keeps returning true here hangs the
                 // game.
-                while (mCurrentState.OnUnloadingState() == false) {
+                while (mCurrentState.OnUnloadingState()) {
                 }
             }
 
             mNextState = null;
             mCurrentState = st;
             if (st != null) {
-                while (mCurrentState.OnLoadingState() == false) {
+                while (mCurrentState.OnLoadingState()) {
                 }
                 // In the fast path OnLoadingBegin and OnLoadingEnd are never called, only OnEnter.
                 st.OnEnter();
@@ -777,9 +776,7 @@ public class StateMachine  {
             if (mCurrentState == null || mCurrentState == mBlankState) {
                 DisplayLoadingScreen();
                 mCurrentState = mNextState;
-                // On this path OnEnter runs before loading begins, and again in the LOADING case
-                // once loading ends. A state entered this way therefore sees OnEnter twice.
-                mCurrentState.OnEnter();
+                // OnEnter runs in the LOADING case once loading ends.
                 mCurrentState.OnLoadingBegin();
                 mSubstate = SMSubState.LOADING;
                 mNextState = null;
@@ -1147,8 +1144,7 @@ public class StateMachine  {
     /// Handles the state machine events.
     /// </summary>
     private void HandleStateMachineEvents() {
-        // The count is taken once. Events queued by handlers during dispatch sit beyond the count
-        // and are removed by fastClear without being delivered.
+        // Events queued by handlers during dispatch are delivered in the same pass.
         int count = mBroadcastEvents.count();
 
         MArray regDels = null;
@@ -1158,7 +1154,7 @@ public class StateMachine  {
             regDels = mRegisteredDelegates.allValues();
             rcount = regDels.count();
 
-            for (int i = 0; i < count; ++i) {
+            for (int i = 0; i < mBroadcastEvents.count(); ++i) {
                 SMEvent ev = (SMEvent)mBroadcastEvents.objectAtIndex(i);
 
                 // Anonymous Dispatch

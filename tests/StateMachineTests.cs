@@ -209,4 +209,53 @@ public class StateMachineTests
 		// Events are made only through their pool.
 		Assert.Throws<InvalidOperationException>(delegate { new SMEventGeneric(); });
 	}
+
+	[Fact]
+	public void TheFirstStateIsEnteredOnceItHasLoaded()
+	{
+		List<string> log = new List<string>();
+		StartMachine(new List<string>());
+
+		// A machine with no state yet, switched as InitGameMachine switches to INIT.
+		StateMachine sm = new StateMachine();
+		sm.AddState(new LoggingState("A", log, 1, 0, NONE, NONE), "A");
+		sm.SwitchState("A");
+		sm.Update();
+		sm.Update();
+		sm.Update();
+		Assert.Equal(new string[] {
+			"A.OnLoadingBegin", "A.OnLoadingState",
+			"A.OnLoadingState", "A.OnLoadingEnd", "A.OnEnter (screen up)", "A.LoadingScreenRemoved",
+			"A.OnUpdate" }, log);
+	}
+
+	// Posts "two" to Second when it gets "one".
+	class PostingDelegate : ISMEventDelegate
+	{
+		bool ISMEventDelegate.OnPost(SMEvent ev) { return false; }
+		bool ISMEventDelegate.OnPostedEvent(SMEvent ev) { return false; }
+
+		bool ISMEventDelegate.OnBroadcaseEvent(SMEvent ev)
+		{
+			if (ev.EventName() == "one")
+			{
+				StateMachine sm = StateMachine.MainInstance();
+				sm.PostEvent(sm.CreateEvent("two", 2), "Second");
+			}
+			return false;
+		}
+	}
+
+	[Fact]
+	public void AnEventPostedWhileEventsAreDeliveredStillArrives()
+	{
+		List<string> log = new List<string>();
+		StateMachine sm = StartMachine(new List<string>());
+		sm.RegisterEventDelegate("First", new PostingDelegate());
+		sm.RegisterEventDelegate("Second", new LoggingDelegate("Second", log));
+
+		sm.PostEvent(sm.CreateEvent("one", 1));
+		EngineHost.RunFrames(2);
+		Assert.Equal(new string[] { "Second.OnBroadcaseEvent one 1", "Second.OnPostedEvent two 2" }, log);
+	}
 }
