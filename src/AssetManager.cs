@@ -9,7 +9,6 @@ using System.IO;
 public class AssetManager : MonoBehaviour
 {
     public delegate void OnLoadedCallback(Object asset);
-    private AssetBundle newAssetBundle;
     private List<GameObject> assetGOs = new List<GameObject>();
     private List<AssetBundle> loadedBundles = new List<AssetBundle>();
     private Dictionary<string, string> noLoadBundlePaths = new Dictionary<string, string>();
@@ -285,16 +284,15 @@ public class AssetManager : MonoBehaviour
                 continue;
             }
 
-            // ELoadBundle only sets this on success, so it must be reset first. Null afterwards
-            // means the load failed.
-            newAssetBundle = null;
-            yield return StartCoroutine(ELoadBundle(bundlePath));
-            AssetBundle tempBundle = newAssetBundle;
+            // ELoadBundle fills this load's own slot only on success; null means the load failed.
+            AssetBundle[] loaded = new AssetBundle[1];
+            yield return StartCoroutine(ELoadBundle(bundlePath, loaded));
+            AssetBundle tempBundle = loaded[0];
             
             if (tempBundle == null)
             {
-                // A failed bundle does not advance curAssetBundles, so fPercentLoaded ends below 1
-                // after a failure.
+                // A failed bundle does not advance curAssetBundles; the end of the pass sets
+                // fPercentLoaded to 1.
                 continue;
             }
 
@@ -333,12 +331,16 @@ public class AssetManager : MonoBehaviour
             fPercentLoaded = ((float)curAssetBundles / (float)numAssetBundles);
         }
 
+        fPercentLoaded = 1.0f;
         bAssetsLoaded = true;
         // The object stays inactive until LoadAsset or LoadBundle reactivates it.
-        gameObject.active = false;
+        if (!AreLoadsPending())
+        {
+            gameObject.active = false;
+        }
     }
 
-    System.Collections.IEnumerator ELoadBundle(string bundleName)
+    System.Collections.IEnumerator ELoadBundle(string bundleName, AssetBundle[] result)
     {
 		byte[] fileData = ResourceUtils.GetFileBytes(bundleName,kAssetBundlePath,null,ResourceUtils.ResourcePathType.Versioned);
 		
@@ -382,9 +384,7 @@ public class AssetManager : MonoBehaviour
             yield break;
         }
 
-        // The result passes through a shared field. ELoadAsset copies and clears it right after
-        // the yield.
-        newAssetBundle = tempBundle;
+        result[0] = tempBundle;
     }
 
     public GameObject FindPrefab(string named)
@@ -573,22 +573,20 @@ public class AssetManager : MonoBehaviour
             path = noLoadBundlePaths[key];
         }
 
-        newAssetBundle = null;
+        AssetBundle[] loaded = new AssetBundle[1];
         // This clears any earlier error, so AssetsLoadingError reflects the latest load.
         bAssetLoadError = false;
         
         // Every exit below goes through OnLoadComplete, which keeps this count balanced.
         ++pendingLoadCount;
 
-        yield return StartCoroutine(ELoadBundle(path));
-        if(newAssetBundle == null)
+        yield return StartCoroutine(ELoadBundle(path, loaded));
+        AssetBundle tempBundle = loaded[0];
+        if(tempBundle == null)
         {
             OnLoadComplete(callback, null);
             yield break;
         }
-        
-        AssetBundle tempBundle = newAssetBundle;
-        newAssetBundle = null;
         
         // A bundle that lacks the requested asset is unloaded again, and the callback receives
         // null.
@@ -627,9 +625,9 @@ public class AssetManager : MonoBehaviour
         }
         
         loadedBundles.Add(tempBundle);        
-        // Regular bundles are keyed by their main asset's name. GetLoadedBundle only finds them
-        // when that name equals the requested bundle name.
-        bundleNameMap[tempBundle] = bIsNoLoad ? key : tempBundle.mainAsset.name;
+        // Regular bundles are keyed by their main asset's name, or the requested name without one.
+        // GetLoadedBundle only finds them when that name equals the requested bundle name.
+        bundleNameMap[tempBundle] = bIsNoLoad ? key : (tempBundle.mainAsset != null ? tempBundle.mainAsset.name : inBundleName);
         
         OnLoadComplete(callback, asset);        
     }
@@ -641,8 +639,8 @@ public class AssetManager : MonoBehaviour
             callback(asset);
         }
         
-        // The object is hidden again once the last pending load finishes.
-        if (--pendingLoadCount == 0)
+        // The object is hidden again once the last pending load finishes after the startup pass.
+        if (--pendingLoadCount == 0 && bAssetsLoaded)
         {
             gameObject.active = false;
         }
