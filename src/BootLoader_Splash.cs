@@ -192,7 +192,8 @@ public class BootLoaderSplash : MonoBehaviour
             {
                 GUI.DrawTexture(mDisplayRect, loadingScreenBackground, ScaleMode.ScaleToFit, true);
             }
-            GUI.DrawTexture(splashScreenArray[splashScreenArray.Length - 1].screenRect, splashScreenArray[splashScreenArray.Length - 1].texture);
+            if (splashScreenArray.Length > 0)
+                GUI.DrawTexture(splashScreenArray[splashScreenArray.Length - 1].screenRect, splashScreenArray[splashScreenArray.Length - 1].texture);
             TransitionScenes();
         }
         else
@@ -271,7 +272,7 @@ public class BootLoaderSplash : MonoBehaviour
                         GUI.DrawTexture(splashScreenArray[mCurrentScreenIndex].screenRect, splashScreenArray[mCurrentScreenIndex].texture);
                     }
                 }
-                else
+                else if (splashScreenArray.Length > 0)
                 {
                     GUI.DrawTexture(splashScreenArray[splashScreenArray.Length - 1].screenRect, splashScreenArray[splashScreenArray.Length - 1].texture);
                 }

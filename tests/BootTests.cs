@@ -18,8 +18,7 @@ public class BootTests
 		return false;
 	}
 
-	[Fact]
-	public void BootPlaysTheSplashesAndLoadsBriskUnderTheLoadingScreen()
+	static void Boot()
 	{
 		EngineHost.Reset();
 		TestSetup.ResetGame();
@@ -28,8 +27,13 @@ public class BootTests
 		EngineHost.SetPaths(Program.FindRepoRoot(), persistent);
 		Program.RegisterScenes();
 		EngineHost.LoadScene(BootScene.Name);
-
 		EngineHost.RunFrames(1);
+	}
+
+	[Fact]
+	public void BootPlaysTheSplashesAndLoadsBriskUnderTheLoadingScreen()
+	{
+		Boot();
 		Assert.True(Drawn("BootBackground", 0, 0, 960, 640));
 		Assert.True(Drawn("GameLogo", 224, 192, 512, 256));
 		Assert.Contains("ODT_Tools: InitWithToken ODT_TOKEN_PLACEHOLDER", EngineHost.log);
@@ -50,5 +54,17 @@ public class BootTests
 		Assert.Equal(BriskScene.Name, Application.loadedLevelName);
 		Assert.True(LoadingScreen.IsLoadingScreenUp());
 		Assert.NotNull(Camera.main);
+	}
+
+	[Fact]
+	public void BootWithNoSplashImagesOpensTheLoadingScreenAndLoadsBrisk()
+	{
+		Boot();
+		BootLoaderSplash splash = (BootLoaderSplash)Object.FindObjectOfType(typeof(BootLoaderSplash));
+		splash.splashScreenArray = new SplashScreenData[0];
+
+		EngineHost.RunFrames(60);
+		Assert.Equal(BriskScene.Name, Application.loadedLevelName);
+		Assert.True(LoadingScreen.IsLoadingScreenUp());
 	}
 }
