@@ -387,6 +387,18 @@ public class LoadingScreen : MonoBehaviour
 			mBGColorTexture.Apply();
 		}
 	}
+	
+	/// <summary>
+	/// Releases the textures made at runtime: the colour fill and the default bar.
+	/// </summary>
+	public void OnDestroy()
+	{
+		Destroy( mBGColorTexture );
+		if ( mBGLoadingBarTexture != mBar )
+		{
+			Destroy( mBGLoadingBarTexture );
+		}
+	}
 		
 	//NOTE: Don't put any constants or anything in this, might not be reset when then the scene get reloaded.
 	//Add them to the init so it gets reset.
@@ -497,10 +509,10 @@ public class LoadingScreen : MonoBehaviour
 					mLoadingTitleRectEnd = mLoadingTitleRect;
 				}
 			
-				// Assumes a foreground texture whenever a background is set; its centre sits at
-				// half the width and 65% of the height of the display rect.
-				x = mBGLoadingForgroundTexture.width;
-				y = mBGLoadingForgroundTexture.height;
+				// The foreground's centre sits at half the width and 65% of the height of the
+				// display rect; with no foreground texture the rect is empty.
+				x = mBGLoadingForgroundTexture != null ? mBGLoadingForgroundTexture.width : 0;
+				y = mBGLoadingForgroundTexture != null ? mBGLoadingForgroundTexture.height : 0;
 				
 				float tx = (mDisplayRect.width * 0.5f);
 				float ty = (mDisplayRect.height * 0.65f);
@@ -542,7 +554,7 @@ public class LoadingScreen : MonoBehaviour
 
 			float maxHeight = Mathf.Clamp01( Screen.height / maxScreenHeight );
 			mLoadingStateRect = new Rect( mDisplayRect.x + (mDisplayRect.width - maxScreenWidth) * 0.5f, 
-				mDisplayRect.y + (mBGLoadingForgroundRect.y + mBGLoadingForgroundRect.height ),  maxScreenWidth, 26 * maxHeight );
+				mBGLoadingForgroundRect.y + mBGLoadingForgroundRect.height,  maxScreenWidth, 26 * maxHeight );
 			
 			// Text rows are never shorter than 26 pixels; the description row sits directly below
 			// the state row.
