@@ -275,8 +275,13 @@ public class DownloadHandler : MonoBehaviour
       }
     }
 
+    if (mWebConnection != null)
+    {
+      mWebConnection.Dispose();
+    }
     // Cleared before the delegate runs so the delegate can call RestartDownload.
     mWebConnection = null;
+    mIsComplete = wasSuccessfull;
 
     if (mDownloadDelegate != null)
     {

@@ -537,7 +537,7 @@ public class VersionManager
 				jsonSaveData += "{\"I\" : \""+data.fileID+"\",";
 			} else
 			{
-				jsonSaveData += "\"I\" : \"\",";
+				jsonSaveData += "{\"I\" : \"\",";
 			}
 			if(data.fileLocal != null)
 			{
@@ -736,6 +736,13 @@ public class VersionManager
 	void VersionDownloadCompete(string name, bool wasSuccess, DownloadHandler handler)
 	{		
 		bool startDone = true;
+		// A file kept as downloaded must match the manifest's hash before it counts as installed.
+		VersionData downloaded = wasSuccess ? (VersionData)mVersionToUpdate.objectAtIndex(0) : null;
+		if(downloaded != null && downloaded.compressed == 0 && VersionHashData(handler.DownloadFilePath()) != downloaded.hash)
+		{
+			File.Delete(handler.DownloadFilePath());
+			wasSuccess = false;
+		}
 		if(wasSuccess == false)
 		{
 			// try again
