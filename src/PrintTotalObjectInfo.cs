@@ -77,6 +77,14 @@ class PrintTotalObjectInfo : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if(writer != null)
+        {
+            writer.Close();
+        }
+    }
+
     private float mLastTime = 0;
     void Update()
     {
@@ -194,7 +202,8 @@ class PrintTotalObjectInfo : MonoBehaviour
                         lastCount --;
                         print = true;
 
-                        mPrintArray.addObject(("Removed: Name: " + lt.name + "\n" + "Type: " + lt.GetType().Name + "\n"));
+                        // A destroyed texture's name can no longer be read.
+                        mPrintArray.addObject(("Removed: Name: " + (lt != null ? lt.name : "(destroyed)") + "\n" + "Type: " + lt.GetType().Name + "\n"));
                     }
                 }
 

@@ -47,7 +47,7 @@ public class DevScreensTests
 
 		EngineHost.Quit();
 		string log;
-		// The game keeps its log open; it is read as another process would.
+		// Read as another process would.
 		using (StreamReader reader = new StreamReader(new FileStream(Path.Combine(persistent, "TextureNames.txt"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 		{
 			log = reader.ReadToEnd();
