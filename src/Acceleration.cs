@@ -31,8 +31,8 @@ public class Acceleration : MonoBehaviour
 		}
 		
 		// Dividing by Time.timeScale keeps the pull relative to InitialTimeScale; at half speed
-		// the per-step force doubles.
-		float multiplier = Time.deltaTime * BriskGame.Instance.InitialTimeScale / Time.timeScale;
+		// the per-step force doubles. ForceMode.Acceleration already applies it over the step.
+		float multiplier = BriskGame.Instance.InitialTimeScale / Time.timeScale;
 		Vector3 gravForceVector = gravityVector * multiplier;
 		
 		foreach ( Transform transformI in transform )

@@ -315,6 +315,8 @@ public class BossManager : ISMEventDelegate {
         }
 
         this.isInBossMode = true;
+        // A kill outside boss mode left this set; the new sequence starts without it.
+        this.bossWasKilled = false;
         // This flag on the target stops the same boss from starting a second sequence, which
         // HandleBossCut checks.
         target.wasInBossMode = true;
@@ -389,13 +391,13 @@ public class BossManager : ISMEventDelegate {
                     bossWasKilled = true;
 
                     if (isInBossMode) {
-                        bossState = BossState.eTransFromBoss;
-
-                        transFromBossStartPos = bossTarget.Transform_Ref.position;
-
                         if (bossState == BossState.eTransToBoss) {
                             this.transitionTime = 0.0f;
                         }
+
+                        bossState = BossState.eTransFromBoss;
+
+                        transFromBossStartPos = bossTarget.Transform_Ref.position;
                     }
                     else {
                         // Outside boss mode this makes the bonus fraction below come out as 0.

@@ -140,22 +140,22 @@ public class CutManager: ISMEventDelegate
 		CutEditorData data = (CutEditorData)GameFactory.Instance.
 				GetObject(GameFactoryBaseObj.GameFactoryObjIDs.eCutEditorData, "CutData01");
 		
+		if(this.forceGauge != null)
+		{
+			this.forceGauge.ShutDown();
+		}
+		
 		if(data == null)
 		{
 			this.combos = new int[0];
 			this.comboAdditionalPoints = new int[0];
 			this.comboCharge = new float[0];
 			this.comboPfxNames = new string[0];
-			// This gauge is built without editor data, and the old gauge is not shut down on this
-			// path.
+			// This gauge is built without editor data.
 			this.forceGauge = new ForceGauge();
 			return;			
 		}
 		
-		if(this.forceGauge != null)
-		{
-			this.forceGauge.ShutDown();
-		}
 		this.forceGauge = new ForceGauge(data.forceGaugeEditorData);
 		
 		if(data.cutComboEditorDatas.Length > 0)
@@ -302,9 +302,9 @@ public class CutManager: ISMEventDelegate
 			numTargetsKilledForType[data.target.name]=((int)numTargetsKilledForType[data.target.name] + 1);
 		}
 		
-		// Only neutral or opposite-side kills extend the combo. Killing your own side costs 100
-		// points instead. Boss kills score elsewhere.
-		if(data.target.isNeutral || data.target.isDark != GameMode.CurrentGame.isDark)
+		// Only neutral or opposite-side kills (any kill with no game mode) extend the combo.
+		// Killing your own side costs 100 points instead. Boss kills score elsewhere.
+		if(data.target.isNeutral || GameMode.CurrentGame == null || data.target.isDark != GameMode.CurrentGame.isDark)
 		{
 			this.cutsInCurrentCombo++;
 			

@@ -293,7 +293,7 @@ public class ForceGauge
 				// exactly the computed value.
 				rigidbody.AddForce( new Vector3( 0, rigidbody.mass * ( velocity - rigidbody.velocity.y ), 0 ), ForceMode.Impulse );
 				// Launch phase length is the longest time among the launched targets.
-				float slowTime = Mathf.Abs( ( velocity / ( Physics.gravity.y * Physics.gravity.y ) ) ) * 0.5f;
+				float slowTime = Mathf.Abs( velocity / Physics.gravity.y ) * 0.5f;
 			
 				if ( slowTime > slowMoLaunchUpTimeLength)
 				{
@@ -602,12 +602,11 @@ public class ForceGauge
 	{
 		if ( isInSlowMo )
 		{
-			// Adds the elapsed time without moving the stamp, so this time is counted again by
-			// UpdateSlowMo.
-			curSlowMoTime += ( Time.realtimeSinceStartup - slowMoTimeStamp );
+			// The time since the stamp is counted here only; UpdateSlowMo adds it to the clock.
+			float slowMoTime = curSlowMoTime + ( Time.realtimeSinceStartup - slowMoTimeStamp );
 			
 			GaugeReward currentGaugeReward = gaugeRewards[ curRewardIndex ];
-			gaugePercent = Mathf.Clamp( currentGaugeReward.rewardTimer != 0.0f ? ( currentGaugeReward.rewardTimer - curSlowMoTime ) / currentGaugeReward.rewardTimer : 0.0f, 0.0f, 1.0f );
+			gaugePercent = Mathf.Clamp( currentGaugeReward.rewardTimer != 0.0f ? ( currentGaugeReward.rewardTimer - slowMoTime ) / currentGaugeReward.rewardTimer : 0.0f, 0.0f, 1.0f );
 			multiplier = GetCurrentMultiplier();
 		}
 		else

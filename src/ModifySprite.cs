@@ -58,9 +58,9 @@ public class ModifySprite : MonoBehaviour
 	public void SetupAlpha( bool inRandStart, float inOffset, float inLow, float inHigh, float inSpeed )
 	{
 		changeAlpha = true;
-        if (randAlphaStart)
+        if (inRandStart)
         {
-            alphaOffset = Random.Range(lowAlpha, highAlpha);
+            alphaOffset = Random.Range(inLow, inHigh);
         }
         else
         {
@@ -77,9 +77,9 @@ public class ModifySprite : MonoBehaviour
 	public void SetupScale( bool inRandStart, float inOffset, float inLow, float inHigh, float inSpeed )
 	{
 		changeScale = true;
-        if (randScaleStart)
+        if (inRandStart)
         {
-            scaleOffset = Random.Range(lowScale, highScale);
+            scaleOffset = Random.Range(inLow, inHigh);
         }
         else
         {

@@ -32,7 +32,7 @@ public class TargetGlowImg : MonoBehaviour {
             rotation = rotation % 360;
         
             transform.rotation = Quaternion.LookRotation(-Camera.main.transform.forward,Vector3.up);
-            transform.Rotate(transform.forward*rotation);
+            transform.Rotate(Vector3.forward*-rotation);
         }
     }
 }

@@ -424,4 +424,49 @@ public class RoundTests
 			Assert.True(BoardUp());
 		}
 	}
+
+	// The parts of a cut target fall on body chunks pulled down by the mode's additionalDeadGravity (5 in the
+	// shipped data) on top of gravity.
+	[Fact]
+	public void CutPartsFallWithTheModesExtraGravity()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartRound(run, true, true);
+			Cut(WaitForTarget(false));
+			foreach (Transform chunk in ((Acceleration)Object.FindObjectOfType(typeof(Acceleration))).transform)
+			{
+				if (chunk.childCount > 0 && !chunk.rigidbody.isKinematic)
+				{
+					float speed = chunk.rigidbody.velocity.y;
+					EngineHost.RunFrames(1);
+					Assert.Equal((Physics.gravity.y - GameMode.CurrentGame.additionalDeadGravity) / 30f, chunk.rigidbody.velocity.y - speed, 3);
+					return;
+				}
+			}
+			Assert.Fail("no part in flight");
+		}
+	}
+
+	// Slow motion first runs time at 1.75 while it lifts the targets below to their apex, then slows down.
+	[Fact]
+	public void SlowMotionFirstLiftsTheTargetsBelowAtSpeed()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartRound(run, true, true);
+			Target target = null;
+			for (int i = 0; i < 900 && target == null; i++)
+			{
+				EngineHost.RunFrames(1);
+				target = GameFactory.Instance.activeTargets.Find(t => InFlight(t) && t.transform.position.y < -3f && t.Rigidbody_Ref.velocity.y > 0f);
+			}
+			Assert.NotNull(target);
+			BriskGame.Instance.cutManager.forceGauge.AddCharge(1f);
+			EngineHost.RunFrames(1);
+			run.Press("GaugeButton");
+			Assert.True(BriskGame.Instance.cutManager.forceGauge.IsInSlowMo);
+			Assert.Equal(1.75f, Time.timeScale);
+		}
+	}
 }
