@@ -123,8 +123,7 @@ public class ComboText : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// With a cut manager the object is returned for reuse; otherwise only this component is
-	/// destroyed, not its GameObject.
+	/// With a cut manager the object is returned for reuse; otherwise it is destroyed.
 	/// </summary>
 	private void GoAway()
 	{
@@ -134,7 +133,7 @@ public class ComboText : MonoBehaviour
 		}
 		else
 		{
-			Destroy( this );
+			Destroy( gameObject );
 		}
 	}
 	

@@ -42,6 +42,7 @@ public class HudPanel : BaseLvlPanel, ISMEventDelegate
     private Vector3 scorePulseStartScale = Vector3.zero;
     private Vector3 scorePulseEndScale = Vector3.zero;
     private float scorePulseStartTime = 0.0f;
+    private float lastUpdateTime = 0.0f;
     private float scorePulseTimeLength = 0.0f;
     private bool inScorePulse = false;
 
@@ -460,13 +461,16 @@ public class HudPanel : BaseLvlPanel, ISMEventDelegate
 
     public void Update()
     {
+        float frameTime = Time.realtimeSinceStartup - lastUpdateTime;
+        lastUpdateTime = Time.realtimeSinceStartup;
         if (!briskGameInstance.GameStarted ||
             briskGameInstance.isPaused)
         {
-            // While paused or before the game starts, the pulse start time is shifted every frame.
+            // While paused or before the game starts, the pulse start time is shifted by each
+            // frame's real time.
             if (inScorePulse)
             {
-                scorePulseStartTime += Time.realtimeSinceStartup;
+                scorePulseStartTime += frameTime;
             }
             return;
         }

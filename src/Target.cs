@@ -784,7 +784,7 @@ public class Target : MonoBehaviour {
         Vector3 forceDirection;
         float forceDistance;
         CalculateCollisionForce(enemy,cd,out forceDirection,out forceDistance);
-        float dotProd = Vector3.Dot(rigidbody_ref.velocity.normalized,cd.initialVelocity.normalized);
+        float dotProd = Mathf.Clamp01(Vector3.Dot(rigidbody_ref.velocity.normalized,cd.initialVelocity.normalized));
         // Push grows as distance shrinks and fades as the heading turns from the entry velocity.
         // It also scales with enemy speed, and each step is capped at kMaxCollisionForce.
         float aspect = dotProd/forceDistance;

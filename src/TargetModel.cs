@@ -445,7 +445,7 @@ public class TargetModel : MonoBehaviour
 			Bounds saberBounds = sLightSaber.GetColliderBounds();
 			// The saber box is given the blade's length in z before the overlap test. The penalty
 			// resets once the saber has left the box.
-			saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.x, (float)sLightSaber.kBladeLength);
+			saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, (float)sLightSaber.kBladeLength);
 			bossResetCutPenalty	= !bossHitBox.bounds.Intersects(saberBounds);
 		}
 		if (isCutting == true)
