@@ -5,6 +5,12 @@ namespace UnityEngine
 	{
 		static System.Random generator = new System.Random(12345);
 
+		// A new run starts the sequence again.
+		internal static void Reset()
+		{
+			generator = new System.Random(12345);
+		}
+
 		// Float range: min and max both inclusive.
 		public static float Range(float min, float max)
 		{
