@@ -54,7 +54,8 @@ public class GameFactoryComboTextObj : GameFactoryBaseObj
         
         if (comboTextData == null)
         {
-            // Unknown audio names drop the entry; the instantiated object stays in the scene.
+            // Unknown audio names drop the entry and its instantiated object.
+            GameObject.Destroy(temp);
             obj = null;   
             return;
         }
