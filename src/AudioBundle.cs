@@ -13,7 +13,7 @@ public class AudioBundle : AssetBundleBase
   {
     // Expects a prefab whose AudioBundle component registers its clips on Awake; anything that is
     // not a GameObject is rejected here.
-    GameObject go = (obj as GameObject);
+    GameObject go = obj as GameObject;
     if (go == null)
     {
       Debug.LogWarning("Music bundle failed to load music asset.");

@@ -91,8 +91,8 @@ public class AudioFade : MonoBehaviour
     {
       // Progress runs 0 to 1; for a 0.5 s fade-out, 0.25 s in gives volume 0.5 times the start
       // level.
-      float tmpV = mFadeState == FadeState.eFadeIn ? progress : 1.0f-progress;
-      mFadeSource.volume = tmpV*mFadeVolume;
+      float fraction = mFadeState == FadeState.eFadeIn ? progress : 1.0f-progress;
+      mFadeSource.volume = fraction*mFadeVolume;
     }
     else
     {

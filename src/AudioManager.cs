@@ -181,8 +181,8 @@ public class AudioManager : MonoBehaviour
     }
 
     // SFX and music flags start from the stored user settings.
-    this.bSFXEnabled = User.MainUser().SFXEnabled();;
-    this.bMusicEnabled = User.MainUser().MusicEnabled();;
+    this.bSFXEnabled = User.MainUser().SFXEnabled();
+    this.bMusicEnabled = User.MainUser().MusicEnabled();
   }
 
   public void SetAmbience (string name)
