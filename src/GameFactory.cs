@@ -7,7 +7,7 @@ public class GameFactory
 {
     /// <summary>
     /// One table per GameFactoryObjIDs value, indexed by the enum's int value; each maps id to an
-    /// ArrayList of pool entries. The size 9 must match the number of IDs.
+    /// ArrayList of pool entries.
     /// </summary>
     protected Hashtable[] objs;
     
@@ -30,7 +30,7 @@ public class GameFactory
     
     private GameFactory()
     {
-        objs = new Hashtable[9];
+        objs = new Hashtable[(int)GameFactoryBaseObj.GameFactoryObjIDs.eNumTypes];
         for(int i = 0; i < objs.Length; ++i)
         {
             objs[i] = new Hashtable();
@@ -180,7 +180,7 @@ public class GameFactory
             {
                 // GetObj is called only to reach the Target. It also marks the entry in use and
                 // adds the target to activeTargets, which the next line undoes.
-                target = (Target)((GameFactoryTargetObj)((GameFactoryBaseObj)list[i])).GetObj();
+                target = (Target)((GameFactoryBaseObj)list[i]).GetObj();
                 
                 if(target != null)
                 {
