@@ -105,7 +105,7 @@ public class GameFactoryTargetObj : GameFactoryBaseObj
             target.Rigidbody_Ref.mass = data.Mass;
         }
 
-        GameObject prefab = FindPrefabForTarget(data.TargetPrefab) as GameObject;
+        GameObject prefab = FindPrefabForTarget(data.TargetPrefab);
         
         
         if (prefab == null)

@@ -79,7 +79,6 @@ public class Wave {
 				{
 					SpawnPointEditorData newSpawnData = new SpawnPointEditorData();
 					SpawnPointEditorData spawnData = spawnPointDatas[i];
-					newSpawnData = new SpawnPointEditorData();
 					newSpawnData.name = spawnData.name;
 					newSpawnData.minVelocityMagnitude = spawnData.minVelocityMagnitude;
 					newSpawnData.maxVelocityMagnitude = spawnData.maxVelocityMagnitude;
@@ -112,7 +111,7 @@ public class Wave {
 			}
 
 			if (targets == null) {
-				targets = new MTools.MArray();
+				targets = new MArray();
 			} else if (targets.count() != 0) {
 				targets.fullClear();
 			}
@@ -121,15 +120,15 @@ public class Wave {
 			string newTargetName;
 			float targetSpawnTime = 0.0f;
 			//shuffle up names to get wider array of target options for this wave
-			System.Collections.Generic.List<string> targetShuffle = new System.Collections.Generic.List<string>();
-			System.Collections.Generic.List<Target> activeTargets = GameFactory.Instance.activeTargets;
+			List<string> targetShuffle = new List<string>();
+			List<Target> activeTargets = GameFactory.Instance.activeTargets;
 			for (int i = 0; i < targetNames.Length; ++i) {
 				if(TargetUnlockManager.Instance.IsTargetLocked(targetNames[i])){
 					continue;
 				}
 				bool addShuffle = true;
 				for (int j = 0; j < activeTargets.Count; ++j ) {
-					Target inUse = (Target) activeTargets[j];
+					Target inUse = activeTargets[j];
 					if (inUse.name.Equals(targetNames[i])) {
                         if (inUse.isUnique) {
 					        addShuffle = false;
@@ -183,7 +182,7 @@ public class Wave {
 				if (targetShuffle.Count <= 0) {
 					break;
 				}
-				newTargetName = (string)targetShuffle[UnityEngine.Random.Range(0, targetShuffle.Count)];
+				newTargetName = targetShuffle[UnityEngine.Random.Range(0, targetShuffle.Count)];
 				Target target = (Target)GameFactory.Instance.GetObject(GameFactoryBaseObj.GameFactoryObjIDs.eTarget, newTargetName);
 
                 if (target.isUnique) {
