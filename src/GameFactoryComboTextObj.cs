@@ -31,8 +31,8 @@ public class GameFactoryComboTextObj : GameFactoryBaseObj
             return;
         }
         
-        GameObject temp = GameObject.Instantiate(comboTextList.ComboTextPrefab) as GameObject;
-        obj = temp.GetComponent<ComboText>();
+        GameObject comboTextObject = GameObject.Instantiate(comboTextList.ComboTextPrefab) as GameObject;
+        obj = comboTextObject.GetComponent<ComboText>();
         
         if (obj == null)
         {
@@ -55,7 +55,7 @@ public class GameFactoryComboTextObj : GameFactoryBaseObj
         if (comboTextData == null)
         {
             // Unknown audio names drop the entry and its instantiated object.
-            GameObject.Destroy(temp);
+            GameObject.Destroy(comboTextObject);
             obj = null;   
             return;
         }

@@ -174,12 +174,11 @@ public class SubWaveEditorData {
 		else
         {
             subWaveSpawnPointSelectionType = (SubWaveSpawnPointSelectionType)reader.ReadInt();
-			int num = reader.ReadInt();
-			spawnPointDatas = new SpawnPointEditorData[num];
-			for (int i = 0; i < num; i++)
+			int spawnPointCount = reader.ReadInt();
+			spawnPointDatas = new SpawnPointEditorData[spawnPointCount];
+			for (int i = 0; i < spawnPointCount; i++)
 			{
-				SpawnPointEditorData data;
-				data = new SpawnPointEditorData();
+				SpawnPointEditorData data = new SpawnPointEditorData();
 				data.name = reader.ReadString();
 				data.minVelocityMagnitude = reader.ReadSingle();
 				data.maxVelocityMagnitude = reader.ReadSingle();

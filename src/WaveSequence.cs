@@ -142,7 +142,7 @@ public class WaveSequence
 	{
 		GameMode.CurrentGame.targetsNotOnScreenTimer = 0;
 
-		int waveId = waveIndex + 1;
+		int nextWaveIndex = waveIndex + 1;
 
 		CleanUp();
 
@@ -151,9 +151,9 @@ public class WaveSequence
 			return true;
 		}
 
-		if ( waveId < waveNames.Length )
+		if ( nextWaveIndex < waveNames.Length )
 		{
-			waveIndex = waveId;
+			waveIndex = nextWaveIndex;
 			waveDelay = Random.Range ( minInterval, maxInterval );
 			wave = (Wave)GameFactory.Instance.GetObject( GameFactoryBaseObj.GameFactoryObjIDs.eWave, waveNames[waveIndex] );
 			if ( null != wave )
