@@ -767,13 +767,13 @@ public class CutManager: ISMEventDelegate
 			numTimes = (int)entry.Value;
 					
 			ids = new Achievements.TriggerID[1]{Achievements.TriggerID.eTargetTypeKillCountSession}; // count is session
-			Achievements.instance.TriggerEvent(new Achievements.AchievementTriggerEventData(ids, numTimes, (string)elementID, null));
+			Achievements.instance.TriggerEvent(new Achievements.AchievementTriggerEventData(ids, numTimes, elementID, null));
 			
 			totalCount = PlayerPrefs.GetInt(elementID+suffix) + numTimes; // running total count
 			PlayerPrefs.SetInt(elementID+suffix,  totalCount);  // suffix is "TargetKills"
 			
 			ids = new Achievements.TriggerID[1]{Achievements.TriggerID.eTargetTypeKillCountTotal};
-			Achievements.instance.TriggerEvent(new Achievements.AchievementTriggerEventData(ids, totalCount, (string)elementID, null));
+			Achievements.instance.TriggerEvent(new Achievements.AchievementTriggerEventData(ids, totalCount, elementID, null));
 		}
 		// end achievment stuff 
 		

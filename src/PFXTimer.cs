@@ -33,10 +33,10 @@ public class PFXTimer : MonoBehaviour {
 		float timeScale = Time.timeScale;
 		// E.g. min energy 2 at time scale 0.5 becomes 1. Live particles are cleared so none keep
 		// the old lifetime.
-		float minE = (float)(minEnergy * timeScale);
+		float minE = minEnergy * timeScale;
 		if( emitter.minEnergy != minE ){
 			emitter.minEnergy = minE;
-			emitter.maxEnergy = (float)(maxEnergy * timeScale);
+			emitter.maxEnergy = maxEnergy * timeScale;
 			emitter.ClearParticles();
 		}
 	}

@@ -88,7 +88,7 @@ public class TargetModel : MonoBehaviour
 			if (rendererCount > 1)
 			{
 				// The average of the renderer centres is used.
-				center /= (float)rendererCount;
+				center /= rendererCount;
 			}
 			return center;
 		}
@@ -445,7 +445,7 @@ public class TargetModel : MonoBehaviour
 			Bounds saberBounds = sLightSaber.GetColliderBounds();
 			// The saber box is given the blade's length in z before the overlap test. The penalty
 			// resets once the saber has left the box.
-			saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, (float)sLightSaber.kBladeLength);
+			saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, sLightSaber.kBladeLength);
 			bossResetCutPenalty	= !bossHitBox.bounds.Intersects(saberBounds);
 		}
 		if (isCutting == true)
@@ -1675,7 +1675,7 @@ public class TargetModel : MonoBehaviour
 		{
 			if (isPartInfoAttachedWithPartInfo(partInfo, (ModelPartInfo)modelParts.objectAtIndex(i)))
 			{
-				attachedParts.addObject((ModelPartInfo)modelParts.objectAtIndex(i));
+				attachedParts.addObject(modelParts.objectAtIndex(i));
 			}
 		}
 		return attachedParts;
@@ -2036,7 +2036,7 @@ public class TargetModel : MonoBehaviour
 			if (sLightSaber != null)
 			{
 				Bounds saberBounds = sLightSaber.GetColliderBounds();
-				saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, (float)sLightSaber.kBladeLength);
+				saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, sLightSaber.kBladeLength);
 				if (bossHitBox.bounds.Intersects(saberBounds) == false)
 				{
 					return;
@@ -2198,7 +2198,7 @@ public class TargetModel : MonoBehaviour
 			// dead never reports wasKill.
 			bool isKill = target.IsDead();
 			bool wasKill = false;
-			target.HandleCut((Vector3)cutVelocity, skipAnimSoundForBossHit);
+			target.HandleCut(cutVelocity, skipAnimSoundForBossHit);
 			if (isKill != target.IsDead()) wasKill = true;
 			if (wasKill)
 			{

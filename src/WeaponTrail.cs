@@ -161,7 +161,7 @@ public class WeaponTrail : MonoBehaviour{
 									// Times spread from the oldest to the newest control point so
 									// smoothed points expire gradually. With 10 samples, i = 2
 									// gets 20% of the way.
-									ptt.timeCreated = Mathf.Lerp(timeCreatedA, timeCreatedB, ((float)i/(float)interpolatedTipPositions.Count));
+									ptt.timeCreated = Mathf.Lerp(timeCreatedA, timeCreatedB, ((float)i/interpolatedTipPositions.Count));
 									
 									smoothedPoints[idx] = ptt;		
 								}						
