@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class SaberColor
@@ -40,6 +39,4 @@ public static class SaberColor
         }
         return Color.white;
     }
-
-    private static Dictionary<string, int> cg = null;
 }
