@@ -434,17 +434,17 @@ public class BossManager : ISMEventDelegate {
         float arc = 15.0f; // (inclusive) Can't have too big a number or the cut won't seem like a hit
 
         // 0 is right and direction is clockwise
-        float radiansFromVert = Random.Range(0.0f - arc, 0.0f + arc); // Min and Max
+        float shakeAngle = Random.Range(0.0f - arc, 0.0f + arc); // Min and Max
         // The angle is measured in degrees until the conversion below. When the boss is left of
         // the camera, the arc flips to the left side.
         if (bossTarget.Transform_Ref.position.x < camera.transform.position.x) {
-            radiansFromVert += 180.0f;
+            shakeAngle += 180.0f;
         }
-        radiansFromVert *= Mathf.Deg2Rad;
+        shakeAngle *= Mathf.Deg2Rad;
 
         // Find and return shake end position
-        newEndPosition.x = bossTarget.Transform_Ref.position.x + cameraShakeRadius * Mathf.Cos(radiansFromVert);
-        newEndPosition.y = bossTarget.Transform_Ref.position.y + cameraShakeRadius * Mathf.Sin(radiansFromVert);
+        newEndPosition.x = bossTarget.Transform_Ref.position.x + cameraShakeRadius * Mathf.Cos(shakeAngle);
+        newEndPosition.y = bossTarget.Transform_Ref.position.y + cameraShakeRadius * Mathf.Sin(shakeAngle);
 
         newEndPosition.z = camera.transform.position.z;
 

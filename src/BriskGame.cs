@@ -180,8 +180,8 @@ public class BriskGame : MonoBehaviour
     {
         try
         {
-            int totalTime = (int)MTime.ConstantTimeStamp();
-            totalPlaySessionTime = totalTime - playSessionStartTime;
+            int endTime = (int)MTime.ConstantTimeStamp();
+            totalPlaySessionTime = endTime - playSessionStartTime;
 
             CheckIfFirstSessions();
 

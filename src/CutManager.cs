@@ -201,25 +201,25 @@ public class CutManager: ISMEventDelegate
 			// Each slot takes the entry whose kill count matches exactly. Otherwise it takes the
 			// largest count below the slot. With entries 3 and 6, slots 4 and 5 reuse entry 3's
 			// values. Entry 0 is the default and is never matched by the loop.
-			int name = 0;
+			int entryIndex = 0;
 			for(int j = 1; j < data.cutComboEditorDatas.Length; j++)
 			{
 				if(data.cutComboEditorDatas[j].numKillsForCombo == numCutsInCombo)
 				{
-					name = j;
+					entryIndex = j;
 					break;
 				}
 				else if(data.cutComboEditorDatas[j].numKillsForCombo < numCutsInCombo &&
-						data.cutComboEditorDatas[j].numKillsForCombo > data.cutComboEditorDatas[name].numKillsForCombo)
+						data.cutComboEditorDatas[j].numKillsForCombo > data.cutComboEditorDatas[entryIndex].numKillsForCombo)
 				{
-					name = j;
+					entryIndex = j;
 				}
 				
 			}
 			
-			this.comboAdditionalPoints[i] = data.cutComboEditorDatas[name].additionPoints;
-			this.comboPfxNames[i] = data.cutComboEditorDatas[name].pfxName;
-			this.comboCharge[i] = data.cutComboEditorDatas[name].forceCharge;
+			this.comboAdditionalPoints[i] = data.cutComboEditorDatas[entryIndex].additionPoints;
+			this.comboPfxNames[i] = data.cutComboEditorDatas[entryIndex].pfxName;
+			this.comboCharge[i] = data.cutComboEditorDatas[entryIndex].forceCharge;
 		}
 		
 		// Editor data is borrowed from the factory pool and must be returned once copied.

@@ -208,24 +208,24 @@ public class Target : MonoBehaviour {
         if(targetState != TargetStates.ePreLaunch) {
             frustumCheckTimer += dt;
             if(frustumCheckTimer >= 0.5f) {
-                bool do_out_of_bounds_check = isInFrustum();
+                bool is_in_frustum = isInFrustum();
                 bool bDestroy = false;
                 // A target counts as gone only after it has been on screen once and then left.
                 // Until then it is still flying in from off screen.
                 if(hasReachedFrustum) {
-                    if(!do_out_of_bounds_check) {
+                    if(!is_in_frustum) {
                         bDestroy = true;
                     } else {
                     // While any target stays on screen the game's off-screen timer keeps being
                     // reset.
                     GameMode.CurrentGame.targetsNotOnScreenTimer = 0;
                 }
-                } else  if(do_out_of_bounds_check) {
-                    hasReachedFrustum = do_out_of_bounds_check;
+                } else  if(is_in_frustum) {
+                    hasReachedFrustum = is_in_frustum;
                     EnableFriendlyCollision(true);
                 }
                 // A dead target is also removed once it is off screen.
-                if(IsDead() && !do_out_of_bounds_check) {
+                if(IsDead() && !is_in_frustum) {
                     bDestroy = true;
                 }
                 frustumCheckTimer = 0;
@@ -676,18 +676,18 @@ public class Target : MonoBehaviour {
             return;
         }
        
-        Target model = listener.model.target;
-        if(model == null) {
+        Target enemy = listener.model.target;
+        if(enemy == null) {
             return;
         }
-        if(enemies.ContainsKey(model)) {
+        if(enemies.ContainsKey(enemy)) {
             // already added
             return;
         }
         // The velocity on entry is stored so later pushes shrink once the target turns away from
         // it.
-        enemies[model] = new CollisionData(other,rigidbody_ref.velocity);
-        SetupFriendlyCollision(model);
+        enemies[enemy] = new CollisionData(other,rigidbody_ref.velocity);
+        SetupFriendlyCollision(enemy);
     }
 
     private void FixedUpdate() {
@@ -701,14 +701,14 @@ public class Target : MonoBehaviour {
         if(listener == null || listener.model == null) {
             return;
         }
-        Target model = listener.model.target;
-        if(model == null) {
+        Target enemy = listener.model.target;
+        if(enemy == null) {
             return;
         }
-        if(enemies.ContainsKey(model) == false) {
+        if(enemies.ContainsKey(enemy) == false) {
             return;
         }
-        CollisionData data = enemies[model];
+        CollisionData data = enemies[enemy];
         if(data.collider == other) {
             // On exit, the part of the velocity along the push direction is removed by an impulse
             // against it.
@@ -717,7 +717,7 @@ public class Target : MonoBehaviour {
             if(aspect > 0.0f) {
                 rigidbody_ref.AddForce(data.forceDirection*-1.0f*aspect,ForceMode.Impulse);
             }
-            enemies.Remove(model);
+            enemies.Remove(enemy);
         }
     }
 

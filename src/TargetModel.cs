@@ -1595,17 +1595,17 @@ public class TargetModel : MonoBehaviour
 			return;
 		}
 		
-		GameObject prefab	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
+		GameObject spark	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
 		
-		if (prefab != null)
+		if (spark != null)
 		{
-			prefab.transform.parent		= sparkTx;
-			prefab.transform.position	= sparkTx.position;
-			prefab.transform.rotation	= sparkTx.rotation;
+			spark.transform.parent		= sparkTx;
+			spark.transform.position	= sparkTx.position;
+			spark.transform.rotation	= sparkTx.rotation;
 			
-			prefab.GetComponent<ParticleEmitter>().Emit();
+			spark.GetComponent<ParticleEmitter>().Emit();
 			
-			particleEffects.addObject(prefab);
+			particleEffects.addObject(spark);
 		}	
 	}
 	
@@ -2334,17 +2334,17 @@ public class TargetModel : MonoBehaviour
 			if (info.sparkForThisJoint != null)
 			{
 				// play the spark sounds
-				GameObject prefab	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
+				GameObject spark	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
 				
-				if (prefab != null)
+				if (spark != null)
 				{
-					prefab.transform.parent		= info.sparkForThisJoint;
-					prefab.transform.position	= info.sparkForThisJoint.position;
-					prefab.transform.rotation	= info.sparkForThisJoint.rotation;
+					spark.transform.parent		= info.sparkForThisJoint;
+					spark.transform.position	= info.sparkForThisJoint.position;
+					spark.transform.rotation	= info.sparkForThisJoint.rotation;
 					
-					prefab.GetComponent<ParticleEmitter>().Emit();
+					spark.GetComponent<ParticleEmitter>().Emit();
 					
-					particleEffects.addObject(prefab);
+					particleEffects.addObject(spark);
 				}
 			}
 		}

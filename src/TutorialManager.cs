@@ -202,9 +202,9 @@ public class TutorialManager : ISMEventDelegate
 		TriggersMet.Clear();
 		// A leading 1 means the tutorial was finished. Every trigger is then marked met, so
 		// nothing is ever queued again and no trigger list follows in the file.
-		bool showTut = (file.ReadInt() == 1) ? true : false;
+		bool tutorialFinished = (file.ReadInt() == 1);
 		
-		if ( showTut == false )
+		if ( tutorialFinished == false )
 		{
 			// The file holds a count followed by that many trigger IDs, matching the layout
 			// SaveTutorial writes.
@@ -261,10 +261,10 @@ public class TutorialManager : ISMEventDelegate
 
 		MBinaryWriter file = new MBinaryWriter( workpath );
 		
-		bool showTut = IsTutorialFinished();
-		file.Write( (showTut) ? 1 : 0 );
+		bool tutorialFinished = IsTutorialFinished();
+		file.Write( (tutorialFinished) ? 1 : 0 );
 		
-		if ( showTut == false )
+		if ( tutorialFinished == false )
 		{
 			file.Write( TriggersMet.Count );
 			for (int i=0; i < TriggersMet.Count; i++)

@@ -86,18 +86,18 @@ public class WeaponTrail : MonoBehaviour{
 		bool bSmoothing = IsToss;
 
 		
-		// Despite the name, theta is the distance the shank has moved since the last added point.
-		float theta = (lastPosition - position).magnitude;
+		// How far the shank has moved since the last added point.
+		float distance = (lastPosition - position).magnitude;
 		
 		// if our last point is different from where we are
 		if(bEmit)
 		{
-			if (theta > kMinVertexDistance) {
+			if (distance > kMinVertexDistance) {
 				bool add = false;
 				// The first three points and any jump over kMaxVertexDistance are always added.
 				// Otherwise a point is added only when the tip path bends more than 3 degrees, so
 				// straight swings keep few points.
-				if (points.Count < 3 || theta > kMaxVertexDistance) {
+				if (points.Count < 3 || distance > kMaxVertexDistance) {
 					add = true;
 				} else {
 					Vector3 l1 = points[points.Count - 2].tipPosition - points[points.Count - 3].tipPosition;
