@@ -1169,8 +1169,8 @@ public class BriskGame : MonoBehaviour
         List<UnityEngine.Object> mObjList = new List<UnityEngine.Object>();
 
         // Backgrounds
-        UnityEngine.Object[] texList = Resources.FindObjectsOfTypeAll(typeof(Texture));
-        foreach (UnityEngine.Object t in texList)
+        UnityEngine.Object[] found = Resources.FindObjectsOfTypeAll(typeof(Texture));
+        foreach (UnityEngine.Object t in found)
         {
             if (t.name.StartsWith("Backgrounds_"))
             {
@@ -1178,8 +1178,8 @@ public class BriskGame : MonoBehaviour
             }
         }
         // Hilts
-        texList = Resources.FindObjectsOfTypeAll(typeof(GameObject));
-        foreach (UnityEngine.Object t in texList)
+        found = Resources.FindObjectsOfTypeAll(typeof(GameObject));
+        foreach (UnityEngine.Object t in found)
         {
             if (t.name.StartsWith("Hilts_"))
             {
@@ -1187,8 +1187,8 @@ public class BriskGame : MonoBehaviour
             }
         }
         // Audio
-        texList = Resources.FindObjectsOfTypeAll(typeof(AudioClip));
-        foreach (UnityEngine.Object t in texList)
+        found = Resources.FindObjectsOfTypeAll(typeof(AudioClip));
+        foreach (UnityEngine.Object t in found)
         {
             if (t.name.EndsWith("_loop"))
             {

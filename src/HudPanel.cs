@@ -431,10 +431,10 @@ public class HudPanel : BaseLvlPanel, ISMEventDelegate
         }
         else
         {
-            Transform allHealthIconsTransformAgain = this.allHealthIcons.transform;
-            Transform hudHealthBackingTransformAgain = this.hudHealthBacking.transform;
-            allHealthIconsTransformAgain.localPosition = new Vector3(1000.0f, allHealthIconsTransformAgain.localPosition.y, allHealthIconsTransformAgain.localPosition.z);
-            hudHealthBackingTransformAgain.localPosition = new Vector3(this.hudHealthTempX, hudHealthBackingTransformAgain.localPosition.y, hudHealthBackingTransformAgain.localPosition.z);
+            Transform allHealthIconsTransform = this.allHealthIcons.transform;
+            Transform hudHealthBackingTransform = this.hudHealthBacking.transform;
+            allHealthIconsTransform.localPosition = new Vector3(1000.0f, allHealthIconsTransform.localPosition.y, allHealthIconsTransform.localPosition.z);
+            hudHealthBackingTransform.localPosition = new Vector3(this.hudHealthTempX, hudHealthBackingTransform.localPosition.y, hudHealthBackingTransform.localPosition.z);
 
             // In the hide branch the chosen icon state is computed but never applied.
             if (briskGameInstance.Allegiance)

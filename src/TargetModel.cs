@@ -2393,19 +2393,19 @@ public class TargetModel : MonoBehaviour
 			return false;
 		}
 
-		ModelPartInfo info2		= null;
-		Renderer renderer2		= null;
-		int modelParts2Count	= modelParts.count();
+		ModelPartInfo partInfo		= null;
+		Renderer partRenderer		= null;
+		int modelPartCount	= modelParts.count();
 		int meshRenderersCount	= 0;
-		for (int partIndex = 0; partIndex < modelParts2Count; ++partIndex)
+		for (int partIndex = 0; partIndex < modelPartCount; ++partIndex)
 		{
-			info2			= (ModelPartInfo)modelParts.objectAtIndex(partIndex);
-			meshRenderersCount	= info2.meshRenderers.count();
+			partInfo			= (ModelPartInfo)modelParts.objectAtIndex(partIndex);
+			meshRenderersCount	= partInfo.meshRenderers.count();
 			for (int rendererIndex = 0; rendererIndex < meshRenderersCount; ++rendererIndex)
 			{
-				renderer2	= (Renderer)info2.meshRenderers.objectAtIndex(rendererIndex);
+				partRenderer	= (Renderer)partInfo.meshRenderers.objectAtIndex(rendererIndex);
 				// isVisible is true if any camera rendered it last frame.
-				if (renderer2.isVisible == true)
+				if (partRenderer.isVisible == true)
 				{
 					return true;
 				}

@@ -109,10 +109,10 @@ public class TargetOffscreenEffect
 		Vector3 dirNormal = Vector3.right; 
 		for(int i = 1; i < 4; i++)
 		{
-			float temp = Vector3.Distance(edgePoints[i], position);
-			if(temp < dist)
+			float edgeDist = Vector3.Distance(edgePoints[i], position);
+			if(edgeDist < dist)
 			{
-				dist = temp;
+				dist = edgeDist;
 				idx = i;
 				
 				switch(i)
