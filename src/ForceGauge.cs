@@ -409,8 +409,6 @@ public class ForceGauge
 	///----------------------------------------------
 	private int GetCurrentRewardIndex()
 	{
-		int rewardIndex = -1;
-		
 		// Scans from the end, so gaugeRewards must be sorted by ascending chargeRequired. The
 		// result is the highest reward reached, or -1.
 		for ( int i = gaugeRewards.Length - 1; i >= 0; --i )
@@ -421,7 +419,7 @@ public class ForceGauge
 			}
 		}
 		
-		return rewardIndex;
+		return -1;
 	}
 	
 	///----------------------------------------------

@@ -713,9 +713,8 @@ public class Target : MonoBehaviour {
             // On exit, the part of the velocity along the push direction is removed by an impulse
             // against it.
             float dotProd = Vector3.Dot(rigidbody_ref.velocity.normalized,data.forceDirection);
-            float aspect = dotProd;
-            if(aspect > 0.0f) {
-                rigidbody_ref.AddForce(data.forceDirection*-1.0f*aspect,ForceMode.Impulse);
+            if(dotProd > 0.0f) {
+                rigidbody_ref.AddForce(data.forceDirection*-1.0f*dotProd,ForceMode.Impulse);
             }
             enemies.Remove(enemy);
         }

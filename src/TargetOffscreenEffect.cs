@@ -185,16 +185,14 @@ public class TargetOffscreenEffect
 				// Matching z keeps the direction in the screen plane.
 				gaugePos.z = position.z;
 				dirNormal = (gaugePos - position).normalized;
-				float angle = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
-				emitDir = angle;
+				emitDir = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
 			}
 		}
 		else if(healthPos != healthPosNull)
 		{
 			healthPos.z = position.z;
 			dirNormal = (healthPos - position).normalized;
-			float angle = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
-			emitDir = angle;
+			emitDir = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
 		}
 		
 		// do flash at the position(health/gauge position)
