@@ -88,7 +88,7 @@ public class TargetModel : MonoBehaviour
 			if (rendererCount > 1)
 			{
 				// The average of the renderer centres is used.
-				center /= (float)rendererCount;
+				center /= rendererCount;
 			}
 			return center;
 		}
@@ -445,7 +445,7 @@ public class TargetModel : MonoBehaviour
 			Bounds saberBounds = sLightSaber.GetColliderBounds();
 			// The saber box is given the blade's length in z before the overlap test. The penalty
 			// resets once the saber has left the box.
-			saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, (float)sLightSaber.kBladeLength);
+			saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, sLightSaber.kBladeLength);
 			bossResetCutPenalty	= !bossHitBox.bounds.Intersects(saberBounds);
 		}
 		if (isCutting == true)
@@ -1595,17 +1595,17 @@ public class TargetModel : MonoBehaviour
 			return;
 		}
 		
-		GameObject prefab	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
+		GameObject spark	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
 		
-		if (prefab != null)
+		if (spark != null)
 		{
-			prefab.transform.parent		= sparkTx;
-			prefab.transform.position	= sparkTx.position;
-			prefab.transform.rotation	= sparkTx.rotation;
+			spark.transform.parent		= sparkTx;
+			spark.transform.position	= sparkTx.position;
+			spark.transform.rotation	= sparkTx.rotation;
 			
-			prefab.GetComponent<ParticleEmitter>().Emit();
+			spark.GetComponent<ParticleEmitter>().Emit();
 			
-			particleEffects.addObject(prefab);
+			particleEffects.addObject(spark);
 		}	
 	}
 	
@@ -1675,7 +1675,7 @@ public class TargetModel : MonoBehaviour
 		{
 			if (isPartInfoAttachedWithPartInfo(partInfo, (ModelPartInfo)modelParts.objectAtIndex(i)))
 			{
-				attachedParts.addObject((ModelPartInfo)modelParts.objectAtIndex(i));
+				attachedParts.addObject(modelParts.objectAtIndex(i));
 			}
 		}
 		return attachedParts;
@@ -2036,7 +2036,7 @@ public class TargetModel : MonoBehaviour
 			if (sLightSaber != null)
 			{
 				Bounds saberBounds = sLightSaber.GetColliderBounds();
-				saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, (float)sLightSaber.kBladeLength);
+				saberBounds.size	= new Vector3(saberBounds.size.x, saberBounds.size.y, sLightSaber.kBladeLength);
 				if (bossHitBox.bounds.Intersects(saberBounds) == false)
 				{
 					return;
@@ -2198,7 +2198,7 @@ public class TargetModel : MonoBehaviour
 			// dead never reports wasKill.
 			bool isKill = target.IsDead();
 			bool wasKill = false;
-			target.HandleCut((Vector3)cutVelocity, skipAnimSoundForBossHit);
+			target.HandleCut(cutVelocity, skipAnimSoundForBossHit);
 			if (isKill != target.IsDead()) wasKill = true;
 			if (wasKill)
 			{
@@ -2334,17 +2334,17 @@ public class TargetModel : MonoBehaviour
 			if (info.sparkForThisJoint != null)
 			{
 				// play the spark sounds
-				GameObject prefab	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
+				GameObject spark	= ParticleEffectFactoryInterface.Instance.InstantiatePfx(sparkPrefabName);
 				
-				if (prefab != null)
+				if (spark != null)
 				{
-					prefab.transform.parent		= info.sparkForThisJoint;
-					prefab.transform.position	= info.sparkForThisJoint.position;
-					prefab.transform.rotation	= info.sparkForThisJoint.rotation;
+					spark.transform.parent		= info.sparkForThisJoint;
+					spark.transform.position	= info.sparkForThisJoint.position;
+					spark.transform.rotation	= info.sparkForThisJoint.rotation;
 					
-					prefab.GetComponent<ParticleEmitter>().Emit();
+					spark.GetComponent<ParticleEmitter>().Emit();
 					
-					particleEffects.addObject(prefab);
+					particleEffects.addObject(spark);
 				}
 			}
 		}
@@ -2393,19 +2393,19 @@ public class TargetModel : MonoBehaviour
 			return false;
 		}
 
-		ModelPartInfo info2		= null;
-		Renderer renderer2		= null;
-		int modelParts2Count	= modelParts.count();
+		ModelPartInfo partInfo		= null;
+		Renderer partRenderer		= null;
+		int modelPartCount	= modelParts.count();
 		int meshRenderersCount	= 0;
-		for (int partIndex = 0; partIndex < modelParts2Count; ++partIndex)
+		for (int partIndex = 0; partIndex < modelPartCount; ++partIndex)
 		{
-			info2			= (ModelPartInfo)modelParts.objectAtIndex(partIndex);
-			meshRenderersCount	= info2.meshRenderers.count();
+			partInfo			= (ModelPartInfo)modelParts.objectAtIndex(partIndex);
+			meshRenderersCount	= partInfo.meshRenderers.count();
 			for (int rendererIndex = 0; rendererIndex < meshRenderersCount; ++rendererIndex)
 			{
-				renderer2	= (Renderer)info2.meshRenderers.objectAtIndex(rendererIndex);
+				partRenderer	= (Renderer)partInfo.meshRenderers.objectAtIndex(rendererIndex);
 				// isVisible is true if any camera rendered it last frame.
-				if (renderer2.isVisible == true)
+				if (partRenderer.isVisible == true)
 				{
 					return true;
 				}

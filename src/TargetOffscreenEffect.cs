@@ -109,10 +109,10 @@ public class TargetOffscreenEffect
 		Vector3 dirNormal = Vector3.right; 
 		for(int i = 1; i < 4; i++)
 		{
-			float temp = Vector3.Distance(edgePoints[i], position);
-			if(temp < dist)
+			float edgeDist = Vector3.Distance(edgePoints[i], position);
+			if(edgeDist < dist)
 			{
-				dist = temp;
+				dist = edgeDist;
 				idx = i;
 				
 				switch(i)
@@ -185,16 +185,14 @@ public class TargetOffscreenEffect
 				// Matching z keeps the direction in the screen plane.
 				gaugePos.z = position.z;
 				dirNormal = (gaugePos - position).normalized;
-				float angle = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
-				emitDir = angle;
+				emitDir = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
 			}
 		}
 		else if(healthPos != healthPosNull)
 		{
 			healthPos.z = position.z;
 			dirNormal = (healthPos - position).normalized;
-			float angle = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
-			emitDir = angle;
+			emitDir = AngleSigned(dirNormal, Vector3.up, Vector3.forward);
 		}
 		
 		// do flash at the position(health/gauge position)
