@@ -46,13 +46,13 @@ public class BootLoader : MonoBehaviour
 		float baseTextureWidth = 960.0f;
 		float baseTextureHeight = 640.0f;
 		
-		float scaleWidth = (float)Screen.width / baseTextureWidth;
-		float scaleHeight = (float)Screen.height / baseTextureHeight;
+		float scaleWidth = Screen.width / baseTextureWidth;
+		float scaleHeight = Screen.height / baseTextureHeight;
 		
 		if(bootBackground != null)
 		{
-			textureWidth = (float)bootBackground.width;
-			textureHeight = (float)bootBackground.height;
+			textureWidth = bootBackground.width;
+			textureHeight = bootBackground.height;
 			
 			// Textures smaller than 960x640 are treated as that size so they scale up like a full
 			// layout.
@@ -74,12 +74,12 @@ public class BootLoader : MonoBehaviour
 			textureHeight *= scale;
 			
 			bootDisplayRect = new Rect(
-						   ((float)Screen.width * 0.5f) - (textureWidth * 0.5f),
-						   ((float)Screen.height - textureHeight) * 0.5f,
+						   (Screen.width * 0.5f) - (textureWidth * 0.5f),
+						   (Screen.height - textureHeight) * 0.5f,
 						   textureWidth,
 						   textureHeight);
-			bootDisplayRect.x = (float)Mathf.FloorToInt(bootDisplayRect.x);
-			bootDisplayRect.y = (float)Mathf.FloorToInt(bootDisplayRect.y);
+			bootDisplayRect.x = Mathf.FloorToInt(bootDisplayRect.x);
+			bootDisplayRect.y = Mathf.FloorToInt(bootDisplayRect.y);
 		}
 		
 		// Without a background the display rect stays zero, so logoScale is zero and relative
@@ -98,16 +98,16 @@ public class BootLoader : MonoBehaviour
 		// Rect fields use -1 for the texture's native size or centred position, 0 for the texture
 		// size scaled, otherwise a 960x640 layout value scaled.
 		if(w == -1.0f)
-			w = (float)bootLogoTexture.width;
+			w = bootLogoTexture.width;
 		else if(w == 0.0f)
-			w = (float)bootLogoTexture.width * logoScale;
+			w = bootLogoTexture.width * logoScale;
 		else
 			w *= logoScale;
 		
 		if(h == -1.0f)
-			h = (float)bootLogoTexture.height;
+			h = bootLogoTexture.height;
 		else if(h == 0.0f)
-			h = (float)bootLogoTexture.height * logoScale;
+			h = bootLogoTexture.height * logoScale;
 		else
 			h *= logoScale;
 		
@@ -142,15 +142,11 @@ public class BootLoader : MonoBehaviour
 			//
 			// Must set our verification token before then pulling out the unique device id to form a proper request
 			//
-			bool found = false;
-			
-			found = true;
+			bool found = true;
 			
 			ODT_Tools.InitWithToken("ODT_TOKEN_PLACEHOLDER");
 			
-			string id = null;
-			
-			id = SystemInfo.deviceUniqueIdentifier;
+			string id = SystemInfo.deviceUniqueIdentifier;
 			ODT_Tools.AddCustomEnvironmentInformation("unique_id", id);
 		
 			if(!found)

@@ -56,19 +56,19 @@ public class BootLoaderSplash : MonoBehaviour
 		float	baseTextureWidth = 960.0f;
 		float	baseTextureHeight = 640.0f;
 		
-		float scaleWidth = (float)Screen.width / baseTextureWidth;
-		float scaleHeight = (float)Screen.height / baseTextureHeight;
+		float scaleWidth = Screen.width / baseTextureWidth;
+		float scaleHeight = Screen.height / baseTextureHeight;
 		
 		// Full-screen rect for the black fill drawn behind the letterboxed background.
-		mScreenRect = new Rect(0.0f, 0.0f, (float)Screen.width, (float)Screen.height);
+		mScreenRect = new Rect(0.0f, 0.0f, Screen.width, Screen.height);
 		
 		if(loadingScreenBackground == null)
 			loadingScreenBackground = SharedTextures.MenuBackgroundTexture;
 		
 		if(loadingScreenBackground != null)
 		{
-			textureWidth = (float)loadingScreenBackground.width;
-			textureHeight = (float)loadingScreenBackground.height;
+			textureWidth = loadingScreenBackground.width;
+			textureHeight = loadingScreenBackground.height;
 			
 			if(textureWidth < baseTextureWidth)
 				textureWidth = baseTextureWidth;
@@ -86,8 +86,8 @@ public class BootLoaderSplash : MonoBehaviour
 			textureHeight *= scale;
 			
 			mDisplayRect = new Rect(
-						   ((float)Screen.width * 0.5f) - (textureWidth * 0.5f),
-						   ((float)Screen.height - textureHeight) * 0.5f,
+						   (Screen.width * 0.5f) - (textureWidth * 0.5f),
+						   (Screen.height - textureHeight) * 0.5f,
 						   textureWidth,
 						   textureHeight);
 			mDisplayRect.x = Mathf.Floor(mDisplayRect.x);
@@ -126,16 +126,16 @@ public class BootLoaderSplash : MonoBehaviour
 			float y = data.screenRect.y;
 			
 			if(w == -1.0f)
-				w = (float)data.texture.width;
+				w = data.texture.width;
 			else if(w == 0.0f)
-				w = (float)data.texture.width * splashScale;
+				w = data.texture.width * splashScale;
 			else
 				w *= splashScale;
 			
 			if(h == -1.0f)
-				h = (float)data.texture.height;
+				h = data.texture.height;
 			else if(h == 0.0f)
-				h = (float)data.texture.height * splashScale;
+				h = data.texture.height * splashScale;
 			else
 				h *= splashScale;
 			
@@ -332,9 +332,7 @@ public class BootLoaderSplash : MonoBehaviour
 				// load.
 				isLoadingNewScene = true;
 				
-				bool found = false;
-				
-				found = true;
+				bool found = true;
 	
 				if(!found)
 				{
