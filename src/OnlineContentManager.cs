@@ -78,7 +78,7 @@ public class OnlineContentManager
         TargetUnlockManager.Instance.ReloadUnlockProperties();
 
         // trigger the screne to release then refresh the code fanng screen
-        if((UnityEngine.Object)MenuSystem.Instance.enterCodePanel != null)
+        if(MenuSystem.Instance.enterCodePanel != null)
             {
             MenuSystem.Instance.enterCodePanel.LoadScrollListData();
             }

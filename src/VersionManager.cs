@@ -485,7 +485,7 @@ public class VersionManager
 		}
 		
 		// download version file
-		if(mManager.AddDownload("VersionSettings", link+"?p="+((int)MTools.MTime.ConstantTimeStamp()), new DownloadManager.DownloadCompleteDelegate(this.VersionSettingsDownloadCompete), (string)null, (MDictionary)null, DownloadManager.DownloadChanel.Versions, false, 10f) == false)
+		if(mManager.AddDownload("VersionSettings", link+"?p="+((int)MTools.MTime.ConstantTimeStamp()), new DownloadManager.DownloadCompleteDelegate(this.VersionSettingsDownloadCompete), null, null, DownloadManager.DownloadChanel.Versions, false, 10f) == false)
 		{
 			return false;
 		}

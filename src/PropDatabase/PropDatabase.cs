@@ -82,12 +82,12 @@ namespace PropDatabase
 		
 		public MArray Table(int nID)
 		{
-			return (((PropTable)tables.objectAtIndex(nID))).tableAlignment.allValues();
+			return ((PropTable)tables.objectAtIndex(nID)).tableAlignment.allValues();
 		}
 		
 		public MArray Table(string sID)
 		{
-			return (((PropTable)tables.objectWithKey(sID))).tableAlignment.allValues();
+			return ((PropTable)tables.objectWithKey(sID)).tableAlignment.allValues();
 		}
 		
 		public MDictionary Tables()
@@ -228,7 +228,7 @@ namespace PropDatabase
             	int j = 0;				
 				for(i=0; i < nCount; ++i	)
 				{
-					string str = (string)propTypes[i];
+					string str = propTypes[i];
 					// Each header is a type letter, one separator character, then the name;
 					// "s_Name" gives string column "Name". A header shorter than two characters
 					// throws here or in Substring.
@@ -241,7 +241,7 @@ namespace PropDatabase
 					else
 						dataTypes[i] = PropDatabase.propDataType_int;
 						
-					dataKeys[i] = str.Substring(2, ((string)str).Length - 2);
+					dataKeys[i] = str.Substring(2, str.Length - 2);
 				}
 
 				// A file with 3 lines and header row 1 gives 3 - 2 = 1 data row.
