@@ -213,9 +213,9 @@ public class AppSettings {
 		{
 			for(int i = 0;i < order.count();i++)
 			{
-				MTools.MObject num = (MTools.MObject)order.objectAtIndex(i);
+				MTools.MObject bundleName = (MTools.MObject)order.objectAtIndex(i);
 				// Entries are kept as strings in file order.
-				mLoadOrder.addObject(num.valueAsString());
+				mLoadOrder.addObject(bundleName.valueAsString());
 			}
 		}
 	}

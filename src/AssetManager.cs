@@ -192,13 +192,13 @@ public class AssetManager : MonoBehaviour
             int nRealLength = 0;
             for(int nItter = 0; nItter < nLoadCount; nItter++)
             {
-                string leftKey = ((string)loadOrder.objectAtIndex(nItter)).Trim();
-                string rightKey1 = leftKey + ".assetBundle";
-                string rightKey = leftKey + ".bytes";
+                string orderName = ((string)loadOrder.objectAtIndex(nItter)).Trim();
+                string assetBundleName = orderName + ".assetBundle";
+                string bytesName = orderName + ".bytes";
                 for(int nBundleItter = 0; nBundleItter < bundleNames.Length; nBundleItter++)
                 {
-                    if( rightKey == processedNames[nBundleItter] ||
-                        rightKey1 == processedNames[nBundleItter])
+                    if( bytesName == processedNames[nBundleItter] ||
+                        assetBundleName == processedNames[nBundleItter])
                     {
                         newBundleArray[nRealLength] = bundleNames[nBundleItter];
                         nRealLength++;
@@ -415,9 +415,9 @@ public class AssetManager : MonoBehaviour
             AssetBundle bundle = loadedBundles[nItter];
             // Every bundle in loadedBundles must have a name-map entry, or this indexer throws.
             // Both are added and removed together.
-            string bundleMapETag = bundleNameMap[bundle];
+            string bundleKey = bundleNameMap[bundle];
 
-            if (bundleMapETag == bundleName)
+            if (bundleKey == bundleName)
             {
                 return bundle;
             }
@@ -427,9 +427,9 @@ public class AssetManager : MonoBehaviour
                 // No-load bundles are stored under "bundle.asset", so they are found by bundle and
                 // asset name together.
                 string key = MakeNoLoadKey(bundleName, assetName);
-                if (bundleMapETag == key)
+                if (bundleKey == key)
                 {
-                    Debug.Log("AssetManager: reusing noload: " + bundleMapETag);
+                    Debug.Log("AssetManager: reusing noload: " + bundleKey);
                     return bundle;
                 }
             }

@@ -164,9 +164,9 @@ namespace PropDatabase
 			return (MArray)tableAlignment.allValues().objectAtIndex(nIDX);
 		}
 		
-		public MArray TableColumn(string nIDX)
+		public MArray TableColumn(string sIDX)
 		{
-			return (MArray)tableAlignment.objectWithKey(nIDX);
+			return (MArray)tableAlignment.objectWithKey(sIDX);
 		}
 		
 		
