@@ -137,7 +137,7 @@ public class StateMachine  {
             }
         }
 
-        return mFirstRun == 1 ? true : false;
+        return mFirstRun == 1;
     }
 
     static string mUniqueID = null;

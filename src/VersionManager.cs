@@ -118,8 +118,8 @@ public class VersionManager
 			}
 			ptr -= itteration;
 		
-			byte[] timedBytes = System.BitConverter.GetBytes(currentTotal);
-			retString += System.Convert.ToBase64String(timedBytes);
+			byte[] totalBytes = System.BitConverter.GetBytes(currentTotal);
+			retString += System.Convert.ToBase64String(totalBytes);
 		}
 		
 		
@@ -170,8 +170,8 @@ public class VersionManager
 			}
 			ptr -= itteration;
 		
-			byte[] timedBytes = System.BitConverter.GetBytes(currentTotal);
-			retString += System.Convert.ToBase64String(timedBytes);
+			byte[] totalBytes = System.BitConverter.GetBytes(currentTotal);
+			retString += System.Convert.ToBase64String(totalBytes);
 		}
 		
 		retString = ((int)reader.FileLengthLong())+"_"+retString;
