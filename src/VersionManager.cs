@@ -36,7 +36,10 @@ public class VersionManager
 	public string [] cAndroidSupportTypes;
 	public int mSupportedAndroidType;
 	
-	public long mLastPropertyUpdate; public bool mPropertiesAreUpdating; public int mNumberDownloads; public int mOverallDownloadSize;
+	public long mLastPropertyUpdate;
+	public bool mPropertiesAreUpdating;
+	public int mNumberDownloads;
+	public int mOverallDownloadSize;
 
 	private DownloadHandler mDownloadHandler;
 	
@@ -115,8 +118,8 @@ public class VersionManager
 			}
 			ptr -= itteration;
 		
-			byte[] timedBytes = System.BitConverter.GetBytes(currentTotal);
-			retString += System.Convert.ToBase64String(timedBytes);
+			byte[] totalBytes = System.BitConverter.GetBytes(currentTotal);
+			retString += System.Convert.ToBase64String(totalBytes);
 		}
 		
 		
@@ -167,8 +170,8 @@ public class VersionManager
 			}
 			ptr -= itteration;
 		
-			byte[] timedBytes = System.BitConverter.GetBytes(currentTotal);
-			retString += System.Convert.ToBase64String(timedBytes);
+			byte[] totalBytes = System.BitConverter.GetBytes(currentTotal);
+			retString += System.Convert.ToBase64String(totalBytes);
 		}
 		
 		retString = ((int)reader.FileLengthLong())+"_"+retString;
@@ -485,7 +488,7 @@ public class VersionManager
 		}
 		
 		// download version file
-		if(mManager.AddDownload("VersionSettings", link+"?p="+((int)MTools.MTime.ConstantTimeStamp()), new DownloadManager.DownloadCompleteDelegate(this.VersionSettingsDownloadCompete), (string)null, (MDictionary)null, DownloadManager.DownloadChanel.Versions, false, 10f) == false)
+		if(mManager.AddDownload("VersionSettings", link+"?p="+((int)MTools.MTime.ConstantTimeStamp()), new DownloadManager.DownloadCompleteDelegate(this.VersionSettingsDownloadCompete), null, null, DownloadManager.DownloadChanel.Versions, false, 10f) == false)
 		{
 			return false;
 		}
