@@ -36,10 +36,7 @@ public class VersionManager
 	public string [] cAndroidSupportTypes;
 	public int mSupportedAndroidType;
 	
-	public long mLastPropertyUpdate;
-	public bool mPropertiesAreUpdating;
-	public int mNumberDownloads;
-	public int mOverallDownloadSize;
+	public long mLastPropertyUpdate; public bool mPropertiesAreUpdating; public int mNumberDownloads; public int mOverallDownloadSize;
 
 	private DownloadHandler mDownloadHandler;
 	
