@@ -353,7 +353,7 @@ public class Achievement  {
 
     public void ReportProgress() {
         if (m_IsOF_GC_Achievement) {
-            bool bCheater = false;
+            bool notify = false;
 
             // Calculate the completion percentage
             float percentComplete = Mathf.Clamp01( MultiplierGoal != 0f ? CurrentMultiplier / MultiplierGoal : 1f ) * 100f;
@@ -361,14 +361,14 @@ public class Achievement  {
             // Notify once the achievement is complete
             if (percentComplete >= 100f) {
                 // The notify flag is true only when progress reaches 100%.
-                bCheater = true;
+                notify = true;
             }
 
             // This adds the achievement to the progress queue being serviced
             StateMachine.MainInstance().OFUnlockAchievement(
                 NumericalID,
                 percentComplete,
-                bCheater
+                notify
             );
 
         }
