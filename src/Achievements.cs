@@ -102,7 +102,7 @@ public class Achievements
 		mAchievementUnlocksToDsplay = new List<int>();
 		// One list of achievement IDs per TriggerID. The loop below fills a slot for every value
 		// below eNumTriggers, so a lookup by trigger always finds a list.
-		achievmentIDsForTriggers = new Hashtable(10);
+		achievmentIDsForTriggers = new Hashtable((int)TriggerID.eNumTriggers);
 
 		for (int i = 0; i < (int)(TriggerID.eNumTriggers); i++)
 		{
@@ -233,7 +233,7 @@ public class Achievements
 		}
 		bool isComplete = StateMachine.MainInstance().OFIsAchievementUnlocked(ID);
 		Achievement achievement = new Achievement(ID, name, preEarnedDescription,
-		                                          earnedDescription, (float)1, (isComplete?1:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
+		                                          earnedDescription, 1, (isComplete?1:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
 		                                          points, false, true);
 		// Both mode conditions below also use ID 0, the same as this score condition.
 		achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eReset, sessionPoints, string.Empty), false);
@@ -280,7 +280,7 @@ public class Achievements
 		if (isSession)
 		{
 			achievement = new Achievement(ID, name, preEarnedDescription,
-			                              earnedDescription, (float)1, (isComplete?1:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
+			                              earnedDescription, 1, (isComplete?1:0), Achievement.eMultiplierType.eConditionsMetIncrementOnce, 
 			                              points, false, true);
 			achievement.AddCondition(new Condition(0, Condition.eConditionType.eTriggerValue, Condition.eCompareType.eGreaterThanEqualLimit, Condition.eCompletionType.eStayComplete, numKills, string.Empty), false);
 			if (isDark)

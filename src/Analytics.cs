@@ -65,8 +65,7 @@ public class Analytics
 	/// </summary>
 	private static void ClearKeysAndValues()
 	{
-		// This loop uses a literal 8, so it must change together with MAX_KEY_VAL_SIZE.
-		for(int i = 0; i < 8; i++)
+		for(int i = 0; i < MAX_KEY_VAL_SIZE; i++)
 		{
 			eventKeys[i] = null;
 			eventValues[i] = null;

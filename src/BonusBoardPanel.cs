@@ -61,7 +61,7 @@ public class BonusBoardPanel : BaseLvlPanel
 			float elapsedSecs = Time.realtimeSinceStartup - scoreTallyStartTime;
 			// Real time is used so the count-up runs even when the time scale is zero; the ratio
 			// is clamped so the text never passes the final score.
-			int currentScore = (int) Mathf.Clamp( (Mathf.Clamp01(elapsedSecs / scoreTallyTimeLength) * scoreTallyTotal),0.0f,(float)scoreTallyTotal );
+			int currentScore = (int) Mathf.Clamp( (Mathf.Clamp01(elapsedSecs / scoreTallyTimeLength) * scoreTallyTotal),0.0f,scoreTallyTotal );
 			if(finalScoreText!=null)
 			{
 				// Show the current score

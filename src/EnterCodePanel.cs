@@ -134,7 +134,7 @@ public class EnterCodePanel : BaseLvlPanel
                         // Update the item in the scroll list; an item without an icon is not in it.
                         RefreshPanel();
                         IUIListObject item = storeItemList.GetItem(ListIndex(unlockDataArrayIndex));
-                        StoreItemContainer sc = item == null ? null : (StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>();
+                        StoreItemContainer sc = item == null ? null : item.gameObject.GetComponent<StoreItemContainer>();
                         if(sc != null)
                         {
                             currentItem = unlockDataArrayIndex;
@@ -283,7 +283,7 @@ public class EnterCodePanel : BaseLvlPanel
     void EquipButtonPressed()
     {
         AudioManager.Play("Button_tap");
-        StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(currentItemSelected).gameObject.GetComponent<StoreItemContainer>();
+        StoreItemContainer sc = storeItemList.GetItem(currentItemSelected).gameObject.GetComponent<StoreItemContainer>();
         if(sc == null)
         {
             return;
@@ -334,7 +334,7 @@ public class EnterCodePanel : BaseLvlPanel
         {
             return;
         }
-        StoreItemContainer sc = (StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>();
+        StoreItemContainer sc = item.gameObject.GetComponent<StoreItemContainer>();
         UpdateBootleDisplays();
         // Text is rewritten only when the selected item's name differs from what is shown, which
         // keeps the per-frame call cheap.
@@ -461,7 +461,7 @@ public class EnterCodePanel : BaseLvlPanel
                 // The local unlock time is multiplied by 3600, taking hours to seconds for the
                 // countdown.
                 float timeTillClose = tuDataPtr.unlockLocalTime * 60.0f * 60.0f;
-                StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
+                StoreItemContainer sc = storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
                 sc.SetData(i, name, uTime, timeTillClose, progress, status);
             }            
         }  
@@ -566,7 +566,7 @@ public class EnterCodePanel : BaseLvlPanel
             storeItemCount = storeItemList.Count;
             for( int i = 0; i < storeItemCount; i++)
             {
-                StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
+                StoreItemContainer sc = storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
                 sc.SetID(i);        
             }
         }
@@ -675,7 +675,7 @@ public class EnterCodePanel : BaseLvlPanel
         {
             return -1;
         }
-        return TargetUnlockManager.Instance.FindUnlockableIndexWithPrefabName(((StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>()).PropName);
+        return TargetUnlockManager.Instance.FindUnlockableIndexWithPrefabName(item.gameObject.GetComponent<StoreItemContainer>().PropName);
     }
     
     /// <summary>
@@ -700,7 +700,7 @@ public class EnterCodePanel : BaseLvlPanel
     {
         for(int i = 3; i < storeItemList.Count;i++)
         {
-            StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
+            StoreItemContainer sc = storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
             sc.Hide(true);
         }
     }
