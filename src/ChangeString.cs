@@ -55,17 +55,17 @@ public class ChangeString
 	{	
 		string displayString = string.Empty;
 		
-		int MIN_MIN     = 0;
-		int MIN_SECS    = 0;
-		int MIN_HUNDRED = 0;
+		int minutes     = 0;
+		int seconds     = 0;
+		int hundredths  = 0;
 		
         int totSecs = (int)inSecs;
-        MIN_HUNDRED = totSecs * 100;
-        MIN_SECS    = MIN_HUNDRED / 100;
-        MIN_MIN     = MIN_SECS / 60;		// 60 seconds in a minute
-        MIN_SECS    = MIN_SECS - (60 * MIN_MIN);
+        hundredths  = totSecs * 100;
+        seconds     = hundredths / 100;
+        minutes     = seconds / 60;		// 60 seconds in a minute
+        seconds     = seconds - (60 * minutes);
 		
-		displayString += MIN_MIN.ToString() + ":" + ( MIN_SECS < 10 ? "0" : "" ) + MIN_SECS.ToString();
+		displayString += minutes.ToString() + ":" + ( seconds < 10 ? "0" : "" ) + seconds.ToString();
 		
 		return displayString;
 	}
@@ -80,19 +80,19 @@ public class ChangeString
 		
 		int days = 0;		// 24 hours in a day
 		int hours = 0;		// 60 min in an hour
-		int TIME_MIN = 0;	// 60 seconds in a minute
-		int TIME_SECS;
+		int minutes = 0;	// 60 seconds in a minute
+		int seconds;
 		
         int totSecs = (int)inSecs;
-		TIME_MIN = totSecs / 60;
-		hours = TIME_MIN / 60;
+		minutes = totSecs / 60;
+		hours = minutes / 60;
 		days = hours / 24;
 		
-		TIME_MIN = TIME_MIN - 60 * hours;
+		minutes = minutes - 60 * hours;
 		hours = hours - 24 * days;
-		TIME_SECS = totSecs - TIME_MIN * 60 - hours * 60 * 60 - days * 24 * 60 * 60;
+		seconds = totSecs - minutes * 60 - hours * 60 * 60 - days * 24 * 60 * 60;
 		
-		if(days == 0 && hours == 0 && TIME_MIN == 0 && TIME_SECS == 0)
+		if(days == 0 && hours == 0 && minutes == 0 && seconds == 0)
 			displayString = "0 Seconds ";
 		
 		if(days > 0)
@@ -101,11 +101,11 @@ public class ChangeString
         if (hours > 0)
             displayString = displayString + hours.ToString() + ((hours == 1) ? " Hour " : " Hours ");
 		
-        if (TIME_MIN > 0)
-            displayString = displayString + TIME_MIN.ToString() + ((TIME_MIN == 1) ? " Minute " : " Minutes ");
+        if (minutes > 0)
+            displayString = displayString + minutes.ToString() + ((minutes == 1) ? " Minute " : " Minutes ");
 		
-        if (days <= 0 && TIME_SECS > 0)
-            displayString = displayString + TIME_SECS.ToString() + ((TIME_SECS == 1) ? " Second " : " Seconds ");
+        if (days <= 0 && seconds > 0)
+            displayString = displayString + seconds.ToString() + ((seconds == 1) ? " Second " : " Seconds ");
 		
 		return displayString;
 	}

@@ -271,10 +271,10 @@ public class GenericSystem : MonoBehaviour // singleton
 	}
 	
 	
-	public	void	BringInEEUnlockable(string objectTect)
+	public	void	BringInEEUnlockable(string objectText)
 	{
 		this.BringInGenericPanel(true, "Item Unlockable!", string.Empty,
-		string.Empty, string.Empty, objectTect,
+		string.Empty, string.Empty, objectText,
 		string.Empty, string.Empty, EasterEggLockedInput, null, false);
 		
 		AudioManager.Play("unlock_item");

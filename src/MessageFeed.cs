@@ -85,14 +85,14 @@ public class MessageFeed
             msg.ButtonAddress           = _GetFeedString("button_addr", message);
             msg.ButtonText              = _GetFeedString("button_text", message);
             msg.ButtonImage             = _GetFeedString("button_img", message);
-            string addr                 = _GetFeedString("button_type", message);
+            string buttonType           = _GetFeedString("button_type", message);
             // With no button_type the field keeps its default, WEB. Types are compared in lower
             // case, and any value other than web or app becomes LOCAL.
-            if(addr != null)
+            if(buttonType != null)
                 {
-                addr = addr.ToLower();
-                if(addr == "web")                   msg.ButtonType = Button_Type.WEB;
-                else if(addr == "app")              msg.ButtonType = Button_Type.APP;
+                buttonType = buttonType.ToLower();
+                if(buttonType == "web")             msg.ButtonType = Button_Type.WEB;
+                else if(buttonType == "app")        msg.ButtonType = Button_Type.APP;
                 else                                msg.ButtonType = Button_Type.LOCAL;
                 }
             mMessageArray.addObject(msg);

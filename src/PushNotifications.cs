@@ -78,15 +78,15 @@ static class PushNotifications {
 
 			// If there is no date, the entry fires relative to now. A date that is already in the
 			// past skips the entry.
-			MTools.MObject obj = (MTools.MObject)notification.objectWithKey("date");
+			MTools.MObject value = (MTools.MObject)notification.objectWithKey("date");
 
-			if(obj == null)
+			if(value == null)
 			{
 				epochAlarmDate = epochTimeNow;
 			}
 			else
 			{
-				string date = obj.valueAsString();
+				string date = value.valueAsString();
 				epochAlarmDate = MTools.MTime.TimeSinceEpoch(date);
 
 				if(epochAlarmDate < epochTimeNow)
@@ -97,17 +97,17 @@ static class PushNotifications {
 
 			// time_from_0 is an offset added on top of the base date. For example, a base of now
 			// plus 60 gives now + 60 in epoch units.
-			obj = (MTools.MObject)notification.objectWithKey("time_from_0");
+			value = (MTools.MObject)notification.objectWithKey("time_from_0");
 
-			if(obj != null)
+			if(value != null)
 			{
-				epochAlarmDate += obj.valueAsInt();
+				epochAlarmDate += value.valueAsInt();
 			}
 
 			// Entries without a message are skipped.
-			obj = (MTools.MObject)notification.objectWithKey("message");
+			value = (MTools.MObject)notification.objectWithKey("message");
 
-			if(obj == null)
+			if(value == null)
 			{
 				continue;
 			}
