@@ -31,8 +31,7 @@ public class BaseLvlPanel : MonoBehaviour
 		
 		inUIButton.scriptWithMethodToInvoke = inScript;
 		inUIButton.name = inButtonName;
-		string methodName = inButtonName += "Pressed";
-		inUIButton.methodToInvoke = methodName;
+		inUIButton.methodToInvoke = inButtonName + "Pressed";
 		inUIButton.whenToInvoke = POINTER_INFO.INPUT_EVENT.RELEASE;
 	}
 	
@@ -49,8 +48,7 @@ public class BaseLvlPanel : MonoBehaviour
 		inToggleBtn.defaultState = 0;
 		inToggleBtn.scriptWithMethodToInvoke = inScript;
 		inToggleBtn.name = inButtonName;
-		string methodName = inButtonName += "Pressed";
-		inToggleBtn.methodToInvoke = methodName;
+		inToggleBtn.methodToInvoke = inButtonName + "Pressed";
 		inToggleBtn.whenToInvoke = POINTER_INFO.INPUT_EVENT.RELEASE;
 		inToggleBtn.gameObject.active = true;
 	}

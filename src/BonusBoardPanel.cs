@@ -88,10 +88,9 @@ public class BonusBoardPanel : BaseLvlPanel
 	{
 		AudioManager.Play("Button_tap");
 		
-		string tweetMessage = string.Empty;
 		// The posted score is the text on screen, so sharing mid-tally posts the partly counted
 		// value.
-		tweetMessage = string.Format( SocialNetworkManager.TWITTER_SCORE_POST_TEXT, finalScoreText.Text );
+		string tweetMessage = string.Format( SocialNetworkManager.TWITTER_SCORE_POST_TEXT, finalScoreText.Text );
 		
 		// Without authorization the message is stored first so it can be posted after the
 		// credentials step.
@@ -112,8 +111,7 @@ public class BonusBoardPanel : BaseLvlPanel
 	{
 		AudioManager.Play("Button_tap");
 		
-		string message = string.Empty;
-        message = string.Format(SocialNetworkManager.FACEBOOK_SCORE_POST_TEXT, finalScoreText.Text);
+        string message = string.Format(SocialNetworkManager.FACEBOOK_SCORE_POST_TEXT, finalScoreText.Text);
 		
 		StateMachine.MainInstance().PostToFacebook(message);
 

@@ -26,8 +26,7 @@ public class ChangeString
 	
 	public string[] GetBrokenString(string inString)
 	{
-		string[] brokenString = inString.Split('|');
-		return brokenString;
+		return inString.Split('|');
 	}
 	
 	/// <summary>

@@ -309,8 +309,7 @@ public class GenericPanel : BaseLvlPanel
     /// </summary>
     private float GetBlockHeight(SpriteText inSpriteText)
     {
-		float totalHeight = inSpriteText.TopLeft.y - inSpriteText.BottomRight.y;
-		return totalHeight;
+		return inSpriteText.TopLeft.y - inSpriteText.BottomRight.y;
     }
 
     private void Update()

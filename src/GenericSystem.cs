@@ -91,9 +91,7 @@ public class GenericSystem : MonoBehaviour // singleton
 	{
 		if (genericPanel == null)
 		{
-			GameObject genericPanelObject;
-			
-			genericPanelObject = GameObject.FindWithTag("GenericPanel");
+			GameObject genericPanelObject = GameObject.FindWithTag("GenericPanel");
 			// This throws if no object carries the GenericPanel tag. The common prefab has to be
 			// created before this Awake runs.
 			genericPanel = genericPanelObject.GetComponent<GenericPanel>();

@@ -143,8 +143,7 @@ public class OpenFeintIOS : OpenFeintDelegate{
     }
 
     public override bool hasUserApprovedFeint(){
-        bool isApproved = IOS_HasApprovedFeint();
-        return isApproved;
+        return IOS_HasApprovedFeint();
 
     }
 

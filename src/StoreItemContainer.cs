@@ -331,8 +331,7 @@ public class StoreItemContainer : UIListItemContainer
 		inUIButton.name = inButtonName;
 		// EZ GUI invokes the method by name, so a button named "ItemButton" calls
 		// ItemButtonPressed on release.
-		string methodName = inButtonName += "Pressed";
-		inUIButton.methodToInvoke = methodName;
+		inUIButton.methodToInvoke = inButtonName + "Pressed";
 		inUIButton.whenToInvoke = POINTER_INFO.INPUT_EVENT.RELEASE;
 	}
 	#endregion
