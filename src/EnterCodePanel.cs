@@ -1,10 +1,6 @@
 using System;
-using System.Linq;
-using ICSharpCode.SharpZipLib.Zip;
-using MTools.Dev;
 using UnityEngine;
 using MTools;
-using System.Security.Cryptography.X509Certificates;
 
 #pragma warning disable 0618
 

@@ -1,4 +1,0 @@
-// EnterCodePanel.cs imports MTools.Dev but uses nothing from it.
-namespace MTools.Dev
-{
-}
