@@ -371,13 +371,13 @@ public class Achievements
 			return;
 		
 		List<int> achievementIDsForTrigger = (List<int>)achievmentIDsForTriggers[(int)triggerID];
-		List<int> IDSToRemove = new List<int>();
+		List<int> handledIDs = new List<int>();
 		for (int i=0; i<achievementIDsForTrigger.Count; i++)
 		{
 			// Skips achievements not in the unlocked table, which covers locked ones and IDs whose
 			// create call never ran, and IDs already handled on this pass so one that is listed
 			// twice for a trigger is evaluated only once per event.
-			if (!mUnlockedAchievements.ContainsKey(achievementIDsForTrigger[i]) || IDSToRemove.Contains(achievementIDsForTrigger[i]))
+			if (!mUnlockedAchievements.ContainsKey(achievementIDsForTrigger[i]) || handledIDs.Contains(achievementIDsForTrigger[i]))
 				continue;
 			
 			Achievement currentAchievement = (Achievement)mUnlockedAchievements[achievementIDsForTrigger[i]];
@@ -408,7 +408,7 @@ public class Achievements
 			}
 			// Every achievement that was visited is recorded here, whether or not it completed, so
 			// that a repeated ID later in the list is skipped by the check above.
-			IDSToRemove.Add(achievementIDsForTrigger[i]);
+			handledIDs.Add(achievementIDsForTrigger[i]);
 		}
 	}
 
