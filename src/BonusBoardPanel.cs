@@ -61,7 +61,7 @@ public class BonusBoardPanel : BaseLvlPanel
 			float elapsedSecs = Time.realtimeSinceStartup - scoreTallyStartTime;
 			// Real time is used so the count-up runs even when the time scale is zero; the ratio
 			// is clamped so the text never passes the final score.
-			int currentScore = (int) Mathf.Clamp( (Mathf.Clamp01(elapsedSecs / scoreTallyTimeLength) * scoreTallyTotal),0.0f,(float)scoreTallyTotal );
+			int currentScore = (int) Mathf.Clamp( (Mathf.Clamp01(elapsedSecs / scoreTallyTimeLength) * scoreTallyTotal),0.0f,scoreTallyTotal );
 			if(finalScoreText!=null)
 			{
 				// Show the current score
@@ -88,10 +88,9 @@ public class BonusBoardPanel : BaseLvlPanel
 	{
 		AudioManager.Play("Button_tap");
 		
-		string tweetMessage = string.Empty;
 		// The posted score is the text on screen, so sharing mid-tally posts the partly counted
 		// value.
-		tweetMessage = string.Format( SocialNetworkManager.TWITTER_SCORE_POST_TEXT, finalScoreText.Text );
+		string tweetMessage = string.Format( SocialNetworkManager.TWITTER_SCORE_POST_TEXT, finalScoreText.Text );
 		
 		// Without authorization the message is stored first so it can be posted after the
 		// credentials step.
@@ -112,8 +111,7 @@ public class BonusBoardPanel : BaseLvlPanel
 	{
 		AudioManager.Play("Button_tap");
 		
-		string message = string.Empty;
-        message = string.Format(SocialNetworkManager.FACEBOOK_SCORE_POST_TEXT, finalScoreText.Text);
+        string message = string.Format(SocialNetworkManager.FACEBOOK_SCORE_POST_TEXT, finalScoreText.Text);
 		
 		StateMachine.MainInstance().PostToFacebook(message);
 

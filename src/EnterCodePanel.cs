@@ -1,10 +1,6 @@
 using System;
-using System.Linq;
-using ICSharpCode.SharpZipLib.Zip;
-using MTools.Dev;
 using UnityEngine;
 using MTools;
-using System.Security.Cryptography.X509Certificates;
 
 #pragma warning disable 0618
 
@@ -134,7 +130,7 @@ public class EnterCodePanel : BaseLvlPanel
                         // Update the item in the scroll list; an item without an icon is not in it.
                         RefreshPanel();
                         IUIListObject item = storeItemList.GetItem(ListIndex(unlockDataArrayIndex));
-                        StoreItemContainer sc = item == null ? null : (StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>();
+                        StoreItemContainer sc = item == null ? null : item.gameObject.GetComponent<StoreItemContainer>();
                         if(sc != null)
                         {
                             currentItem = unlockDataArrayIndex;
@@ -283,7 +279,7 @@ public class EnterCodePanel : BaseLvlPanel
     void EquipButtonPressed()
     {
         AudioManager.Play("Button_tap");
-        StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(currentItemSelected).gameObject.GetComponent<StoreItemContainer>();
+        StoreItemContainer sc = storeItemList.GetItem(currentItemSelected).gameObject.GetComponent<StoreItemContainer>();
         if(sc == null)
         {
             return;
@@ -334,7 +330,7 @@ public class EnterCodePanel : BaseLvlPanel
         {
             return;
         }
-        StoreItemContainer sc = (StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>();
+        StoreItemContainer sc = item.gameObject.GetComponent<StoreItemContainer>();
         UpdateBootleDisplays();
         // Text is rewritten only when the selected item's name differs from what is shown, which
         // keeps the per-frame call cheap.
@@ -461,7 +457,7 @@ public class EnterCodePanel : BaseLvlPanel
                 // The local unlock time is multiplied by 3600, taking hours to seconds for the
                 // countdown.
                 float timeTillClose = tuDataPtr.unlockLocalTime * 60.0f * 60.0f;
-                StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
+                StoreItemContainer sc = storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
                 sc.SetData(i, name, uTime, timeTillClose, progress, status);
             }            
         }  
@@ -566,7 +562,7 @@ public class EnterCodePanel : BaseLvlPanel
             storeItemCount = storeItemList.Count;
             for( int i = 0; i < storeItemCount; i++)
             {
-                StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
+                StoreItemContainer sc = storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
                 sc.SetID(i);        
             }
         }
@@ -675,7 +671,7 @@ public class EnterCodePanel : BaseLvlPanel
         {
             return -1;
         }
-        return TargetUnlockManager.Instance.FindUnlockableIndexWithPrefabName(((StoreItemContainer)item.gameObject.GetComponent<StoreItemContainer>()).PropName);
+        return TargetUnlockManager.Instance.FindUnlockableIndexWithPrefabName(item.gameObject.GetComponent<StoreItemContainer>().PropName);
     }
     
     /// <summary>
@@ -700,7 +696,7 @@ public class EnterCodePanel : BaseLvlPanel
     {
         for(int i = 3; i < storeItemList.Count;i++)
         {
-            StoreItemContainer sc = (StoreItemContainer)storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
+            StoreItemContainer sc = storeItemList.GetItem(i).gameObject.GetComponent<StoreItemContainer>();
             sc.Hide(true);
         }
     }

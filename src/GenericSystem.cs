@@ -91,9 +91,7 @@ public class GenericSystem : MonoBehaviour // singleton
 	{
 		if (genericPanel == null)
 		{
-			GameObject genericPanelObject;
-			
-			genericPanelObject = GameObject.FindWithTag("GenericPanel");
+			GameObject genericPanelObject = GameObject.FindWithTag("GenericPanel");
 			// This throws if no object carries the GenericPanel tag. The common prefab has to be
 			// created before this Awake runs.
 			genericPanel = genericPanelObject.GetComponent<GenericPanel>();
@@ -271,10 +269,10 @@ public class GenericSystem : MonoBehaviour // singleton
 	}
 	
 	
-	public	void	BringInEEUnlockable(string objectTect)
+	public	void	BringInEEUnlockable(string objectText)
 	{
 		this.BringInGenericPanel(true, "Item Unlockable!", string.Empty,
-		string.Empty, string.Empty, objectTect,
+		string.Empty, string.Empty, objectText,
 		string.Empty, string.Empty, EasterEggLockedInput, null, false);
 		
 		AudioManager.Play("unlock_item");
